@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -35,24 +39,79 @@ namespace WorkspaceAddin.Tests
             return name;
         }
 
-        /// <summary>Runs start (which shows a wizard modally) and hands the wizard window to check once it is open, then closes it.</summary>
+        /// <summary>A copy of the sample workspace with its file changed.</summary>
+        public static zenOn.Workspace ChangedWorkspace(Action<XElement> change)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "workspace-" + Guid.NewGuid().ToString("N"));
+            foreach (string file in Directory.GetFiles(Path.GetDirectoryName(WorkspaceFile), "*", SearchOption.AllDirectories))
+            {
+                string copy = folder + file.Substring(Path.GetDirectoryName(WorkspaceFile).Length);
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            XElement root = XElement.Load(Path.Combine(folder, "Workspace.xml"));
+            change(root);
+            root.Save(Path.Combine(folder, "Workspace.xml"));
+            return new zenOn.Workspace(Path.Combine(folder, "Workspace.xml"));
+        }
+
+        /// <summary>The rows of a query, read back through the server.</summary>
+        public static List<object[]> Rows(string instance, string catalog, string sql)
+        {
+            SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder { DataSource = "localhost\\" + instance, InitialCatalog = catalog, UserID = User, Password = Password };
+            List<object[]> rows = new List<object[]>();
+            using (SqlConnection connection = new SqlConnection(builder.ConnectionString))
+            {
+                connection.Open();
+                using (SqlDataReader reader = new SqlCommand(sql, connection).ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        object[] row = new object[reader.FieldCount];
+                        reader.GetValues(row);
+                        rows.Add(row);
+                    }
+                }
+            }
+            return rows;
+        }
+
+        /// <summary>Runs start (which shows a wizard modally) and hands the wizard window to check once it is open, then closes it;
+        /// message boxes that open on the way out are closed too (answered "No").</summary>
         public static void WithWizard(Action start, Action<Form> check)
         {
             Exception failure = null;
+            Form wizard = null;
+            bool checking = false;
             Timer timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
             {
-                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
+                Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
                 if (form == null) return;
-                timer.Stop();
-                try { check(form); }
-                catch (Exception ex) { failure = ex; }
-                form.Close();
+                if (checking)
+                {
+                    failure = new Exception("unexpected message: " + string.Join(" ", form.Controls.Cast<Control>().Select(c => c.Text)));
+                }
+                else if (wizard == null)
+                {
+                    wizard = form;
+                    checking = true;
+                    try { check(form); }
+                    catch (Exception ex) { failure = failure ?? ex; }
+                    checking = false;
+                }
+                form.BeginInvoke(new Action(form.Close));
             };
             timer.Start();
             start();
             timer.Dispose();
             if (failure != null) throw failure;
+        }
+
+        /// <summary>Calls one of the form's event handlers, as a click or a key does.</summary>
+        public static void Handle(Form form, string handler, EventArgs args = null)
+        {
+            form.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, args ?? EventArgs.Empty });
         }
 
         public static T Control<T>(Form form, string name) where T : Control

@@ -1,9 +1,17 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
+using DRABEVAN.Wizard_Export_300.Controller;
+using DRABEVAN.Wizard_Export_300.Enums;
+using DRABEVAN.Wizard_Export_300.ErrorHandling;
+using DRABEVAN.Wizard_Export_300.Model;
 using Xunit;
 
 namespace WorkspaceAddin.Tests
 {
+    /// <summary>The 3.00 wizard's jobs, through its Controller as the form joins it.</summary>
     public class Wizard300Tests
     {
         [Fact]
@@ -20,6 +28,257 @@ namespace WorkspaceAddin.Tests
             });
 
             Assert.Equal(new[] { "Plant_A+", "Plant_B-" }, projects);
+        }
+
+        [Fact]
+        public void ConnectionCheckAcceptsOnlyAnAnalyzer300DatabaseAndTheRightLogin()
+        {
+            Controller controller = new Controller(Sample.Workspace());
+
+            controller.SetConnectionString(Sample.User, Sample.Password, Sample.Catalog("ZA3", "T300_Version4", 4), "localhost", false);
+            Assert.Equal(ErrorCode.Successful, controller.CheckConnection());
+
+            controller.SetConnectionString(Sample.User, Sample.Password, Sample.Catalog("ZA3", "T300_Version3", 3), "localhost", false);
+            Assert.Equal(ErrorCode.WrongDBVersion, controller.CheckConnection());
+
+            controller.SetConnectionString(Sample.User, "wrong", "T300_Version4", "localhost", false);
+            Assert.Equal(ErrorCode.ConnectionError, controller.CheckConnection());
+        }
+
+        [Fact]
+        public void LoadDataReadsTheWorkspaceIncludingUnloadedProjects()
+        {
+            Controller controller = Load(Sample.Workspace(), Sample.Catalog("ZA3", "T300_Load", 4), true);
+
+            Assert.Equal(new[] { "Capper", "Filler", "Line 1", "Line 2", "Main meter", "Energy", "Plant" }.OrderBy(n => n), controller.GetMergedEquipments().Values.Select(e => e.Visualname).OrderBy(n => n));
+            Assert.Equal(2, controller.GetMergedEventClasses().Count);
+            Assert.Equal(2, controller.GetMergedEventGroups().Count);
+            Assert.Equal(new[] { "eng1", "op1" }, controller.GetMergedUsers().Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "Plant_A", "Plant_B" }, controller.GetMergedProjects().Values.Select(p => p.Reference).OrderBy(n => n));
+            Assert.Equal(8, controller.GetMergedVariables().Count);
+            Assert.True(controller.GetMergedVariables()["22222222-0000-0000-0000-000000000001_7"].IsVisualnameDouble);
+            Assert.Equal(new[] { "A1", "A2", "B1", "C1" }, controller.GetMergedArchives().Values.Select(a => a.ArchiveShortName).OrderBy(n => n));
+            Assert.Equal(new[] { "OEE class" }, controller.GetMergedEfficiencyClasses().Values.Select(e => e.Visualname));
+        }
+
+        [Fact]
+        public void SelectingABasicArchiveSelectsItsFollowUpArchives()
+        {
+            Controller controller = Load(Sample.Workspace(), Sample.Catalog("ZA3", "T300_Follow", 4), true);
+            Dictionary<string, ArchiveEntry> archives = controller.GetMergedArchives().Values.ToDictionary(a => a.ArchiveShortName);
+
+            controller.UpdateFollowArchiv(archives["A1"], true);
+
+            Assert.True(archives["A2"].IsSelected);
+            Assert.False(archives["B1"].IsSelected);
+        }
+
+        [Fact]
+        public void ExportInsertsTheSelectedObjectsWithTheirLinks()
+        {
+            string catalog = Sample.Catalog("ZA3", "T300_Export", 4);
+            ListBox log = Export(SelectAll(Load(Sample.Workspace(), catalog, true)), true, false);
+
+            Assert.Contains("   Insert(s): 40   Update(s): 0   Deleted: 0   Error(s): 0   Warning(s): 0", log.Items.Cast<string>());
+            Assert.Equal(7, Count(catalog, "EQUIPMENT"));
+            Assert.Equal(8, Count(catalog, "VARIABLE"));
+            Assert.Equal(5, Count(catalog, "STATENAME"));
+            Assert.Equal(7, Count(catalog, "VARIABLEEQUIPMENT"));
+            Assert.Equal(2, Count(catalog, "WATERFALL"));
+            Assert.Equal(3, Count(catalog, "EFFICIENCY_CLASS"));
+            Assert.Equal(1, Count(catalog, "EQUIPMENTSHIFT"));
+            Assert.Equal(6, Count(catalog, "VARIABLEARCHIV"));
+            Assert.Equal(new object[] { "A2", "A1" }, Sample.Rows("ZA3", catalog, "SELECT a.[REFERENCE], p.[REFERENCE] FROM dbo.[ARCHIV] a, dbo.[ARCHIV] p WHERE a.[PARENT_ID] = p.[ID]").Single());
+            Assert.Equal(2, Count(catalog, "SANKEY_OBJECT"));
+            Assert.Equal(new object[] { Sample.User, "11111111-0000-0000-0000-000000000001" }, Sample.Rows("ZA3", catalog, "SELECT [USERNAME], [GLOBAL_PROJECT] FROM dbo.[EXPORT_HISTORY]").Single());
+        }
+
+        [Fact]
+        public void SecondExportUpdatesAndDeletesOrOnlyInserts()
+        {
+            Action<XElement> change = root =>
+            {
+                root.Descendants("AlarmClasses").Single(c => (string)c.Attribute("Name") == "Warning").SetAttributeValue("Name", "Warnings");
+                XElement plant = root.Elements("Project").Single(p => (string)p.Attribute("Name") == "Plant_A");
+                plant.Elements("Variable").Single(v => (string)v.Attribute("Name") == "Line1_Counter").SetAttributeValue("Name", "Line1_Count");
+                plant.Elements("Variable").Single(v => (string)v.Attribute("Name") == "Line1_Speed_Setpoint").Remove();
+                XElement added = new XElement(plant.Elements("Variable").Single(v => (string)v.Attribute("Name") == "Line1_Batch"));
+                added.SetAttributeValue("Name", "Line1_Order");
+                added.SetAttributeValue("PvID", "8");
+                plant.Add(added);
+            };
+            string onlyInsert = Sample.Catalog("ZA3", "T300_OnlyInsert", 4);
+            string update = Sample.Catalog("ZA3", "T300_Update", 4);
+            Export(SelectAll(Load(Sample.Workspace(), onlyInsert, true)), true, false);
+            Export(SelectAll(Load(Sample.Workspace(), update, true)), true, false);
+
+            List<string[]> renamed;
+            Export(SelectAll(Load(Sample.ChangedWorkspace(change), onlyInsert, true)), true, false);
+            Controller controller = Load(Sample.ChangedWorkspace(change), update, false, out renamed);
+            Export(SelectAll(controller), false, true);
+
+            Assert.Equal(new[] { "Event class |Renamed from 'Warning' to 'Warnings'", "Variable |Renamed from 'Line1_Counter' to 'Line1_Count'" }, renamed.Select(r => string.Join("|", r)));
+            string variables = "SELECT [REFERENCE] FROM dbo.[VARIABLE] WHERE [PROJECT_ID] = 1 ORDER BY [REFERENCE]";
+            Assert.Equal(new[] { "Energy_Total", "Line1_Batch", "Line1_Counter", "Line1_Order", "Line1_Running", "Line1_Speed", "Line1_Speed_Setpoint", "Line1_State" }, Sample.Rows("ZA3", onlyInsert, variables).Select(r => r[0]));
+            Assert.Equal(new[] { "Energy_Total", "Line1_Batch", "Line1_Count", "Line1_Order", "Line1_Running", "Line1_Speed", "Line1_State" }, Sample.Rows("ZA3", update, variables).Select(r => r[0]));
+            Assert.Equal(6, Sample.Rows("ZA3", update, "SELECT [ID] FROM dbo.[VARIABLE] WHERE [REFERENCE] = 'Line1_Count'").Single()[0]);
+            string eventClass = "SELECT [VISUALNAME] FROM dbo.[EVENTCLASS] WHERE [REFERENCE] = '2'";
+            Assert.Equal("Warning", Sample.Rows("ZA3", onlyInsert, eventClass).Single()[0]);
+            Assert.Equal("Warnings", Sample.Rows("ZA3", update, eventClass).Single()[0]);
+            Assert.Equal(2, Count(update, "EXPORT_HISTORY"));
+        }
+
+        [Fact]
+        public void SelectionPagesCascadeFilterAndSort()
+        {
+            string catalog = Sample.Catalog("ZA3", "T300_Pages", 4);
+            MyWorkspace addIn = new MyWorkspace();
+            addIn.Initialize(Sample.Workspace());
+
+            Sample.WithWizard(() => addIn.StartWizard("WorkspaceAddin.Wizard_Export300"), form =>
+            {
+                LoadInForm(form, catalog);
+                Sample.Handle(form, "btnProjectsSelectAll_Click");
+                ListView variables = Sample.Control<ListView>(form, "lsvVariables");
+                Assert.Equal(7, variables.Items.Count);
+                Assert.Equal(System.Drawing.Color.Red, variables.Items.Cast<ListViewItem>().Single(i => i.SubItems[4].Text == "Line 1 speed setpoint").ForeColor);
+
+                TreeView tree = Sample.Control<TreeView>(form, "trvEquipment");
+                Func<string, TreeNode> node = name => Descendants(tree.Nodes).Single(n => n.Text == name);
+                node("Filler").Checked = true;
+                Assert.True(node("Line 1").Checked && node("Plant").Checked && !node("Capper").Checked);
+                Sample.Control<RadioButton>(form, "rbtnEquipment").Checked = true;
+                Assert.Equal(new[] { "Line 1 running", "Line 1 speed", "Line1_State", "Line 1 counter" }.OrderBy(n => n), variables.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text).OrderBy(n => n));
+                node("Line 1").Checked = false;
+                Assert.False(node("Filler").Checked);
+
+                Sample.Control<RadioButton>(form, "rbtnShowAll").Checked = true;
+                Sample.Control<TextBox>(form, "txtSearchBox").Text = "Line 1 s";
+                Assert.Equal(new[] { "Line 1 speed", "Line 1 speed" }, variables.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
+
+                Sample.Control<TextBox>(form, "txtSearchBox").Text = "";
+                Sample.Control<TabControl>(form, "tabMenu").SelectedIndex = 8;
+                Sample.Handle(form, "lsvVariables_ColumnClick", new ColumnClickEventArgs(4));
+                Assert.Equal("Line 1 batch", variables.Items[0].SubItems[4].Text);
+                Sample.Handle(form, "lsvVariables_ColumnClick", new ColumnClickEventArgs(4));
+                Assert.Equal("Total energy", variables.Items[0].SubItems[4].Text);
+
+                Sample.Handle(form, "btnVariableSelectAll_Click");
+                Assert.All(variables.Items.Cast<ListViewItem>(), i => Assert.True(((VariableEntry)i.Tag).IsSelected));
+                Sample.Handle(form, "btnVariableDeselectAll_Click");
+                Assert.All(variables.Items.Cast<ListViewItem>(), i => Assert.False(((VariableEntry)i.Tag).IsSelected));
+            });
+        }
+
+        [Fact]
+        public void FinishPageShowsTheLogAndCtrlCCopiesIt()
+        {
+            string catalog = Sample.Catalog("ZA3", "T300_Finish", 4);
+            MyWorkspace addIn = new MyWorkspace();
+            addIn.Initialize(Sample.Workspace());
+
+            Sample.WithWizard(() => addIn.StartWizard("WorkspaceAddin.Wizard_Export300"), form =>
+            {
+                LoadInForm(form, catalog);
+                Sample.Handle(form, "btnUserSelectAll_Click");
+                Sample.Handle(form, "btnFinish_Click");
+                ListBox log = Sample.Control<ListBox>(form, "lsbFinish");
+                Assert.Contains("       Insert: 'eng1' successfull!", log.Items.Cast<string>());
+
+                log.SetSelected(log.Items.IndexOf("       Insert: 'op1' successfull!"), true);
+                Sample.Handle(form, "lsbFinish_KeyDown", new KeyEventArgs(Keys.Control | Keys.C));
+                Assert.Equal("       Insert: 'op1' successfull!\r\n", Clipboard.GetText());
+            });
+            Assert.Equal(2, Count(catalog, "USER"));
+        }
+
+        [Fact]
+        public void SettingsAreSavedAndShownAtTheNextStart()
+        {
+            Controller controller = new Controller(Sample.Workspace());
+            controller.SetConnectionString("analyst", "secret", "ZA_OTHER", "dbhost", false);
+            controller.SaveUserSettings(false, false);
+
+            Controller next = new Controller(Sample.Workspace());
+            Assert.Equal(new object[] { "dbhost", "ZA_OTHER", "analyst", "", false, false },
+                new object[] { next.GetSettingDBHost, next.GetSettingDBName, next.GetSettingDBUser, next.GetSettingDBPassword, next.GetSettingIsWindows, next.GetSettingOnlyInsertAllowed });
+
+            controller.SaveUserSettings(true, true);
+            Assert.Equal("secret", new Controller(Sample.Workspace()).GetSettingDBPassword);
+        }
+
+        private static Controller Load(zenOn.IZenWorkspace workspace, string catalog, bool onlyInsert)
+        {
+            List<string[]> renamed;
+            return Load(workspace, catalog, onlyInsert, out renamed);
+        }
+
+        /// <summary>Load data as the form's "Load data" button does it.</summary>
+        private static Controller Load(zenOn.IZenWorkspace workspace, string catalog, bool onlyInsert, out List<string[]> renamed)
+        {
+            Controller controller = new Controller(workspace);
+            controller.SetConnectionString(Sample.User, Sample.Password, catalog, "localhost", false);
+            Assert.Equal(ErrorCode.Successful, controller.CheckConnection());
+            Assert.Contains(controller.CheckGlobalProject(), new[] { ErrorCode.Successful, ErrorCode.NoneEntries });
+            controller.SetCheckedProjects(new List<string> { "Plant_A", "Plant_B" });
+            controller.LoadDataFromDB_PartOne();
+            controller.LoadDataFromDB_PartTwo();
+            controller.LoadDataFromWorkspace_PartOne();
+            controller.LoadProjectsFromWorkspace();
+            controller.LoadEfficiencyClassesFromWorkspace();
+            controller.LoadVariablesFromWorkspace();
+            controller.LoadArchivesFromWorkspace();
+            bool merged;
+            controller.MergeData(out renamed, out merged, onlyInsert);
+            controller.LoadSankeysFromWorkspace();
+            return controller;
+        }
+
+        /// <summary>Selects everything as each page's "Select all" does.</summary>
+        private static Controller SelectAll(Controller controller)
+        {
+            IEnumerable<Entry> all = controller.GetMergedEquipments().Values.Cast<Entry>().Concat(controller.GetMergedEventClasses().Values)
+                .Concat(controller.GetMergedEventGroups().Values).Concat(controller.GetMergedUsers().Values).Concat(controller.GetMergedProjects().Values)
+                .Concat(controller.GetMergedVariables().Values).Concat(controller.GetMergedEfficiencyClasses().Values);
+            foreach (Entry entry in all)
+            {
+                entry.IsSelected = true;
+            }
+            foreach (ArchiveEntry archive in controller.GetMergedArchives().Values.Where(a => a.SourceShortName == ""))
+            {
+                archive.IsSelected = true;
+                controller.UpdateFollowArchiv(archive, true);
+            }
+            return controller;
+        }
+
+        /// <summary>Fills in the Settings page and clicks "Load data".</summary>
+        private static void LoadInForm(Form form, string catalog)
+        {
+            Sample.Control<ComboBox>(form, "cboAuthentication").SelectedIndex = 1;
+            Sample.Control<TextBox>(form, "txtDBHost").Text = "localhost";
+            Sample.Control<TextBox>(form, "txtUserName").Text = Sample.User;
+            Sample.Control<TextBox>(form, "txtPassword").Text = Sample.Password;
+            Sample.Control<TextBox>(form, "txtDBName").Text = catalog;
+            Sample.Handle(form, "btnLoadData_Click");
+        }
+
+        private static IEnumerable<TreeNode> Descendants(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Descendants(n.Nodes)));
+        }
+
+        private static ListBox Export(Controller controller, bool onlyInsert, bool updateVisualNames)
+        {
+            ListBox log = new ListBox();
+            ProgressBar progress = new ProgressBar();
+            Assert.True(controller.ExportData(ref log, ref progress, onlyInsert, updateVisualNames));
+            return log;
+        }
+
+        private static int Count(string catalog, string table)
+        {
+            return (int)Sample.Rows("ZA3", catalog, "SELECT COUNT(*) FROM dbo.[" + table + "]").Single()[0];
         }
     }
 }
