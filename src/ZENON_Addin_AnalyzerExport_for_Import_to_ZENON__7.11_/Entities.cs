@@ -994,4 +994,13 @@ namespace DRABEVAN.Wizard_Export_220.Controller
 
   #endregion ProjectShiftSection
 
+  /// <summary>
+  /// Index of the limit value in VariableEntry.Limit[4,2]
+  /// </summary>
+  public enum tagLIMITS
+  {
+    MIN = 0,
+    MAX = 1
+  }
+
 }//Namespace

@@ -9,6 +9,7 @@ using System.Linq;
 using Microsoft.VisualBasic;
 using System.Data.Sql;
 using System.Data.SqlClient;
+using RootElement = DRABEVAN.Wizard_Export_300.Model.RootElement;
 
 namespace DRABEVAN.Wizard_Export_220.Controller
 {

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Windows.Forms;
 using zenOn;
+using RootElement = DRABEVAN.Wizard_Export_300.Model.RootElement;
 
 namespace DRABEVAN.Wizard_Export_220.Model
 {

@@ -15,6 +15,7 @@ using DRABEVAN.Wizard_Export_220.Modeler;
 using DRABEVAN.Wizard_Export_220.Modeler.Initialiser;
 using DRABEVAN.Wizard_Export_220.Controller;
 using DRABEVAN.Wizard_Export_220.Database;
+using Wizard_AnalyzerMB = DRABEVAN.Wizard_Export_300.MessageBox.Wizard_MessageBox300;
 
 namespace WorkspaceAddin
 { 
