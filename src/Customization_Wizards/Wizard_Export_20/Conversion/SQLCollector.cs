@@ -550,7 +550,7 @@ namespace DRABEVAN.Wizard_Export_220.Model
         {
             Dictionary<string, StateNameEntry> stateNameCollection = new Dictionary<string, StateNameEntry>();
             SqlDataReader reader = null;
-            string guidPattern = @"^\w{8}-\w{4}-\w{4}-\w{4}-\w{12}_\w{4}_\w{1}";
+            string guidPattern = @"^\w{8}-\w{4}-\w{4}-\w{4}-\w{12}_\w+_\w{1}";
 
             try
             {

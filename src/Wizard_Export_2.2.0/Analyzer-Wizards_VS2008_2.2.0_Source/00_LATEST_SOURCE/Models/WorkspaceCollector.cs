@@ -1055,7 +1055,7 @@ namespace DRABEVAN.Wizard_Export_220.Model
                                 _tempStateInfo.ColorR = tempcolor[0];
                                 _tempStateInfo.ColorG = tempcolor[1];
                                 _tempStateInfo.ColorB = tempcolor[2];
-                                _tempRemaInfo.States.Add(tempState.ReaAlarm, _tempStateInfo);
+                                _tempRemaInfo.States.Add(ReaValue, _tempStateInfo);
                             }
                             
                         }
@@ -1108,7 +1108,7 @@ namespace DRABEVAN.Wizard_Export_220.Model
                                 _tempStateInfo.ColorR = tempcolor[0];
                                 _tempStateInfo.ColorG = tempcolor[1];
                                 _tempStateInfo.ColorB = tempcolor[2];
-                                _tempRemaInfo.States.Add(tempState.ReaAlarm, _tempStateInfo);
+                                _tempRemaInfo.States.Add(ReaValue, _tempStateInfo);
                             }
                         }
 

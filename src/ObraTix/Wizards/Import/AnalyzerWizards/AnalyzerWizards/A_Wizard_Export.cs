@@ -1461,6 +1461,7 @@ namespace WorkspaceAddin
                 if (controller.GetMergedEquipments().TryGetValue(pVarEntry.EquipmentGuid[i].ToString(), out tempEqSelEntry) && tempEqSelEntry.IsSelected)
                 {
                     addListViewItemToList(pVarEntry, ref pListViewItems);
+                    break;
                 }
             }
         }
