@@ -103,7 +103,7 @@ namespace WorkspaceAddin
         public void StartWizard()
         {
             // The wizard has to start here !!!
-            this.ShowDialog();
+            if (!this.IsDisposed) this.ShowDialog();
         }
         #endregion
         #region ctor Dtor
@@ -137,24 +137,28 @@ namespace WorkspaceAddin
             {
                 MessageBox.Show("There is no workspace loaded. Load a workspace!", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Close();
+                return;
             }
 
             if (myZenWork.Application.VersionNumber < 7110)
             {
                 MessageBox.Show("This Wizard works only with zenon Version 7.20 or higher!", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Close();
+                return;
             }
 
             if (myZenWork.ActiveDocument == null)
             {
                 MessageBox.Show("There is no active project. Load a project!", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Close();
+                return;
             }
 
             if (!myZenWork.ActiveDocument.IsCheckedOut())
             {
                 MessageBox.Show("This is a multi-user project. Please check it out before starting the Analyzer Export Wizard", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Close();
+                return;
             }
 
             controller = new Controller(myZenWork);
