@@ -19,27 +19,23 @@ namespace WorkspaceAddin.Tests
         [Fact]
         public void StartWizardOpensTheFormWithTheWorkspaceProjects()
         {
-            MyWorkspace addIn = new MyWorkspace();
-            addIn.Initialize(Sample.Workspace());
             string[] projects = null;
 
-            Sample.WithWizard(() => addIn.StartWizard("WorkspaceAddin.Wizard_Export"), form =>
+            WithWizard(Sample.Workspace(), form =>
             {
                 Assert.IsType<Wizard_Export>(form);
-                projects = Sample.Control<ListView>(form, "lsvCheckProjects").Items.Cast<ListViewItem>().Select(i => i.Text + (i.Checked ? "+" : "-")).ToArray();
+                projects = Sample.Control<ListView>(form, "lsvCheckProjects").Items.Cast<ListViewItem>().Select(i => i.Text + (i.Checked ? "+" : "-") + i.ForeColor.Name).ToArray();
             });
 
-            Assert.Equal(new[] { "Plant_A+", "Plant_B-" }, projects);
+            Assert.Equal(new[] { "Plant_A+WindowText", "Plant_B-Gray" }, projects);
         }
 
         [Fact]
         public void AFailedStartUpCheckShowsItsMessageAndNoWizard()
         {
-            MyWorkspace addIn = new MyWorkspace();
-            addIn.Initialize(new zenOn.Workspace(Copy(xml => xml.Replace("VersionNumber=\"7600\"", "VersionNumber=\"7000\""))));
             Form shown = null;
 
-            Sample.WithWizard(() => addIn.StartWizard("WorkspaceAddin.Wizard_Export"), form => shown = form);
+            WithWizard(new zenOn.Workspace(Copy(xml => xml.Replace("VersionNumber=\"7600\"", "VersionNumber=\"7000\""))), form => shown = form);
 
             Assert.IsNotType<Wizard_Export>(shown);
             Assert.Equal("ERROR", shown.Text);
@@ -89,10 +85,8 @@ namespace WorkspaceAddin.Tests
         {
             string catalog = Sample.Catalog("ZA2", "T220_EXPORT", 3);
             List<string[]> renamed;
-            Controller220 controller = Load(Sample.WorkspaceFile, catalog, false, out renamed, "Plant_A");
-            SelectAll(controller);
 
-            string[] log = Export(controller, false);
+            string[] log = Export(Sample.WorkspaceFile, catalog, false, out renamed);
 
             Assert.Equal("   Insert(s): 33   Update(s): 0   Deleted: 0   Error(s): 1   Warning(s): 0", Summary(log));
             Assert.Equal(new[] { "Line1_Speed|1|bpm|1|0.5|900|100.5", "Line1_Speed_Setpoint|1|bpm|0|0|0|0", "Line1_Running|0||0|0|0|0", "Line1_State|1||0|0|0|0",
@@ -111,26 +105,20 @@ namespace WorkspaceAddin.Tests
         {
             string catalog = Sample.Catalog("ZA2", "T220_SECOND", 3);
             List<string[]> renamed;
-            Controller220 first = Load(Sample.WorkspaceFile, catalog, false, out renamed, "Plant_A");
-            SelectAll(first);
-            Export(first, false);
+            Export(Sample.WorkspaceFile, catalog, false, out renamed);
             // Line1_Counter renamed, Line1_Speed_Setpoint removed, Line1_Mode (multi-binary REMA) added
             string changed = Copy(xml => Regex.Replace(xml.Replace("Variable Name=\"Line1_Counter\"", "Variable Name=\"Line1_Output\""), "<Variable Name=\"Line1_Speed_Setpoint\"[^>]*>",
                 "<Variable Name=\"Line1_Mode\" PvID=\"8\" DataType=\"INT\" IsSimple=\"1\" RangeMin=\"0\" RangeMax=\"3\" Unit=\"\" Digits=\"0\" Recourceslabel=\"\" Tagname=\"Line 1 mode\" " +
                 "VisualName=\"\" Meaning=\"\" WaterfallParam=\"\" SystemModelGroup=\"\" HystNeg=\"0\" HystPos=\"0\" Rema=\"4\" RemaActiv=\"true\" />"));
             const string variables = "SELECT [REFERENCE], [VISUALNAME] FROM dbo.[VARIABLE] ORDER BY [ID]";
 
-            Controller220 insertOnly = Load(changed, catalog, true, out renamed, "Plant_A");
+            Assert.Equal("   Insert(s): 1   Update(s): 0   Deleted: 0   Error(s): 1   Warning(s): 0", Summary(Export(changed, catalog, true, out renamed)));
             Assert.Equal("Variable |Renamed from 'Line1_Counter' to 'Line1_Output'", string.Join("|", renamed.Single()));
-            SelectAll(insertOnly);
-            Assert.Equal("   Insert(s): 1   Update(s): 0   Deleted: 0   Error(s): 1   Warning(s): 0", Summary(Export(insertOnly, true)));
             Assert.Equal(new[] { "Line1_Speed|Line1_Speed", "Line1_Speed_Setpoint|Line1_Speed_Setpoint", "Line1_Running|Line1_Running", "Line1_State|Line1_State",
                 "Line1_Batch|Line1_Batch", "Line1_Counter|Line1_Counter", "Energy_Total|Energy_Total", "Line1_Mode|Line1_Mode" }, Rows(catalog, variables));
             Assert.Equal(new[] { "Manual", "Automatic" }, Rows(catalog, "SELECT s.[TEXT] FROM dbo.[STATENAME] s, dbo.[VARIABLE] v WHERE s.[VARIABLE_ID] = v.[ID] AND v.[REFERENCE] = 'Line1_Mode'"));
 
-            Controller220 full = Load(changed, catalog, false, out renamed, "Plant_A");
-            SelectAll(full);
-            Assert.Equal("   Insert(s): 0   Update(s): 1   Deleted: 1   Error(s): 1   Warning(s): 0", Summary(Export(full, false)));
+            Assert.Equal("   Insert(s): 0   Update(s): 1   Deleted: 1   Error(s): 1   Warning(s): 0", Summary(Export(changed, catalog, false, out renamed)));
             Assert.Equal(new[] { "Line1_Speed|Line1_Speed", "Line1_Running|Line1_Running", "Line1_State|Line1_State",
                 "Line1_Batch|Line1_Batch", "Line1_Output|Line1_Counter", "Energy_Total|Energy_Total", "Line1_Mode|Line1_Mode" }, Rows(catalog, variables));
         }
@@ -142,10 +130,8 @@ namespace WorkspaceAddin.Tests
             // 2.20 reads the archive calculation "sum" as the character '2' (50)
             string file = Copy(xml => xml.Replace("<ArchiveVar Variable=\"Energy_Total\" Calculation=\"2\" />", "<ArchiveVar Variable=\"Energy_Total\" Calculation=\"50\" />"));
             List<string[]> renamed;
-            Controller220 controller = Load(file, catalog, false, out renamed, "Plant_A");
-            SelectAll(controller);
 
-            Assert.Contains("       Insert: 'Line 1 energy flow' successfull!", Export(controller, false));
+            Assert.Contains("       Insert: 'Line 1 energy flow' successfull!", Export(file, catalog, false, out renamed));
             Assert.Equal(new[] { "Main meter|Line 1|Energy_Total|B1|2" }, Rows(catalog, "SELECT s.[NAME], d.[NAME], v.[REFERENCE], a.[REFERENCE], x.[COMPRESSION] " +
                 "FROM dbo.[SANKEY_VARIABLE] x, dbo.[SANKEY_OBJECT] s, dbo.[SANKEY_OBJECT] d, dbo.[VARIABLE] v, dbo.[ARCHIV] a " +
                 "WHERE x.[SOURCE_OBJECT_ID] = s.[ID] AND x.[DESTINATION_OBJECT_ID] = d.[ID] AND x.[VARIABLE_ID] = v.[ID] AND x.[ARCHIV_ID] = a.[ID]"));
@@ -155,11 +141,9 @@ namespace WorkspaceAddin.Tests
         public void TheVariablesPageListsAVariableOnceUnderTheEquipmentFilter()
         {
             string catalog = Sample.Catalog("ZA2", "T220_FORM", 3);
-            MyWorkspace addIn = new MyWorkspace();
-            addIn.Initialize(Sample.Workspace());
             string listed = null;
 
-            Sample.WithWizard(() => addIn.StartWizard("WorkspaceAddin.Wizard_Export"), form =>
+            WithWizard(Sample.Workspace(), form =>
             {
                 Sample.Control<ComboBox>(form, "cboAuthentication").SelectedIndex = 1;
                 Sample.Control<TextBox>(form, "txtDBHost").Text = "localhost";
@@ -192,6 +176,14 @@ namespace WorkspaceAddin.Tests
 
         #region helpers
 
+        /// <summary>Starts the add-in on the workspace, opens the wizard as the Editor does and hands over the first window shown.</summary>
+        private static void WithWizard(zenOn.Workspace workspace, Action<Form> check)
+        {
+            MyWorkspace addIn = new MyWorkspace();
+            addIn.Initialize(workspace);
+            Sample.WithWizard(() => addIn.StartWizard("WorkspaceAddin.Wizard_Export"), check);
+        }
+
         /// <summary>Load data as the Settings page's button does: SQL Server authentication on localhost\ZA2, the projects ticked, DB content preselected.</summary>
         private static Controller220 Load(string workspaceFile, string catalog, bool onlyInsert, out List<string[]> renamed, params string[] projects)
         {
@@ -212,9 +204,10 @@ namespace WorkspaceAddin.Tests
             return controller;
         }
 
-        /// <summary>"Select all" on every selection page; a base archive takes its follow-up archives along.</summary>
-        private static void SelectAll(Controller220 controller)
+        /// <summary>Load data of Plant_A, "select all" on every selection page (a base archive takes its follow-up archives along) and Export; returns the log.</summary>
+        private static string[] Export(string workspaceFile, string catalog, bool onlyInsert, out List<string[]> renamed)
         {
+            Controller220 controller = Load(workspaceFile, catalog, onlyInsert, out renamed, "Plant_A");
             IEnumerable<Entry> entries = controller.GetMergedEquipments().Values.Cast<Entry>().Concat(controller.GetMergedEventClasses().Values)
                 .Concat(controller.GetMergedEventGroups().Values).Concat(controller.GetMergedUsers().Values).Concat(controller.GetMergedProjects().Values)
                 .Concat(controller.GetMergedVariables().Values);
@@ -227,11 +220,6 @@ namespace WorkspaceAddin.Tests
                 archive.IsSelected = true;
                 controller.UpdateFollowArchiv(archive, true);
             }
-        }
-
-        /// <summary>The Finish page's Export button; returns the log.</summary>
-        private static string[] Export(Controller220 controller, bool onlyInsert)
-        {
             ListBox log = new ListBox();
             ProgressBar progress = new ProgressBar();
             Assert.True(controller.ExportData(ref log, ref progress, onlyInsert));
