@@ -1,17 +1,12 @@
 #define DEBUG
 
 using System;
-using Microsoft.VisualStudio.Tools.Applications.Runtime;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using System.Diagnostics;
 using System.Data;
 using System.Linq;
-
-using soldatia.DLLWorkspaces;
-using soldatia.ZenonAPIHelper;
-using WorkspaceAddin.FolderExport;
 
 namespace WorkspaceAddin
 {
@@ -50,7 +45,7 @@ namespace WorkspaceAddin
                             tmpWorkspaceEntry.IsInsert = true;
                             tmpWorkspaceEntry.IsUpdate = false;
 
-                            if (tmpIsUpdateOld == false && tmpWorkspaceEntry.EquipmentGuid == tmpWorkspaceEntry.ProjectGuid)
+                            if (tmpIsUpdateOld == false && tmpWorkspaceEntry.EquipmentGuid.Contains(tmpWorkspaceEntry.ProjectGuid.ToString()))
                             {
                                 tmpWorkspaceEntry.Equipment.DbInfoAvailable = true;
                             }

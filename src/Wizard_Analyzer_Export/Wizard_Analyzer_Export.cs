@@ -1,3 +1,4 @@
+using System.Data;
 using System.Data.SqlClient;
 using System.Windows.Forms;
 using System.Diagnostics;
@@ -814,6 +815,11 @@ namespace WorkspaceAddin
         public partial class SQLCollector : DataCollector
         {
             private SqlConnection connection;
+            private SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
+            private string userID;
+            private string password;
+            private string initialCatalog;
+            private string dataSource;
 
             public string UserID
             {
@@ -949,6 +955,76 @@ namespace WorkspaceAddin
                     return false;
                 }
                 
+            }
+
+            /// <summary>
+            /// Opens a connection of its own and executes a select statement.
+            /// </summary>
+            /// <param name="Statement">SQL select statement.</param>
+            /// <returns>Reader of the statement (close it with closeAndDispose, which closes its connection), null on error.</returns>
+            private SqlDataReader selectDataSet(string Statement)
+            {
+                try
+                {
+                    connection = new SqlConnection(builder.ConnectionString);
+                    SqlCommand command = new SqlCommand(Statement, connection);
+                    command.CommandTimeout = 10;
+                    connection.Open();
+                    return command.ExecuteReader(CommandBehavior.CloseConnection);
+                }
+                catch (Exception ex)
+                {
+                    Debug.Print("ERROR selectDataSet: " + Statement + " " + ex.Message + " " + ex.Source);
+                    connection.Close();
+                    return null;
+                }
+            }
+
+            /// <summary>
+            /// Executes an insert, update or delete command on a connection of its own in a transaction.
+            /// </summary>
+            /// <param name="command">SQL command without connection.</param>
+            /// <returns>Number of rows affected, -1 on error (the transaction is rolled back).</returns>
+            private int executeNonQueryCommand(SqlCommand command)
+            {
+                SqlTransaction transaction = null;
+                using (SqlConnection commandConnection = new SqlConnection(builder.ConnectionString))
+                {
+                    try
+                    {
+                        commandConnection.Open();
+                        transaction = commandConnection.BeginTransaction();
+                        command.CommandTimeout = 10;
+                        command.Connection = commandConnection;
+                        command.Transaction = transaction;
+
+                        int result = command.ExecuteNonQuery();
+                        transaction.Commit();
+                        return result;
+                    }
+                    catch (Exception ex)
+                    {
+                        Debug.Print("ERROR executeNonQueryCommand: " + command.CommandText + " " + ex.Message + " " + ex.Source);
+                        if (transaction != null && transaction.Connection != null)
+                        {
+                            transaction.Rollback();
+                        }
+                        return -1;
+                    }
+                }
+            }
+
+            /// <summary>
+            /// Closes a reader of selectDataSet and with it its connection.
+            /// </summary>
+            /// <param name="reader">Reader or null.</param>
+            private void closeAndDispose(SqlDataReader reader)
+            {
+                if (reader != null)
+                {
+                    reader.Close();
+                    reader.Dispose();
+                }
             }
 
         }

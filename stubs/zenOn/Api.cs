@@ -78,6 +78,7 @@ namespace zenOn
         string Name { get; }
         int StateCount { get; }
         IState StateItem(int index);
+        IState StateItem(object index);
     }
 
     public interface IState : IDynObject

@@ -9,8 +9,6 @@ using System.Resources;
 using System.ComponentModel;
 using System.Windows.Forms;
 using zenOn;
-using zenFunctions;
-using WizardStructures;
 
 namespace WorkspaceAddin
 {

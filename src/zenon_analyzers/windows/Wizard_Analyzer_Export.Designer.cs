@@ -5,28 +5,6 @@ namespace WorkspaceAddin;
 
 public partial class Wizard_Analyzer_Export : Form
 {
-    private System.ComponentModel.IContainer components = null;
-    private ComboBox cboEquipmentRoot;
-    private TreeView trvEquipment;
-    private ListView lsvEventClasses;
-    private Button btnEventClassesDeselectAll;
-    private Button btnEventClassesSelectAll;
-    private Button btnEventGroupsDeselectAll;
-    private Button btnEventGroupsSelectAll;
-    private ListView lsvEventGroups;
-    private Button btnUserDeselectAll;
-    private Button btnUserSelectAll;
-    private ListView lsvUsers;
-    private Button btnProjectsSelectAll;
-    private ListView lsvProjects;
-    private Button btnProjectsDeselectAll;
-    private Button btnVariableDeselectAll;
-    private Button btnVariableSelectAll;
-    private ListView lsvVariables;
-    private RadioButton rdoAll;
-    private RadioButton rdoHistorians;
-    private RadioButton rdoEquipment;
-    private TextBox txtSearchBox;
 
 
 
@@ -44,15 +22,6 @@ public partial class Wizard_Analyzer_Export : Form
         base.Dispose(disposing);
     }
 
-    private Button btnArchiveSelectAll;
-    private ListView lsvArchives;
-    private Button btnArchiveDeselectAll;
-    private TextBox txtProjectStandby;
-    private TextBox txtProjectServer;
-    private ListBox lsbFinish;
-    private RadioButton rdoNotSelected;
-    private Button btnEqDeselectAll;
-    private Button btnEqSelectAll;
     private void enabledControl(bool isEnabled)
     {
         cboEquipmentRoot.Enabled = isEnabled;

@@ -241,7 +241,7 @@ namespace WorkspaceAddin
                 {
                     lblLoadInformation.Invoke(new InvokeDeleagelblLoadInformation(updateLabelInformation), new object[] { "Show result of renamed data...wait" });
 
-                    bool result = Wizard_Analyzer_MessageBox.ShowBox(listOfRenamedObjects);
+                    bool result = DRABEVAN.Wizard_Export_300.MessageBox.Wizard_MessageBox300.ShowBox(listOfRenamedObjects);
 
                     if (result == false)
                     {

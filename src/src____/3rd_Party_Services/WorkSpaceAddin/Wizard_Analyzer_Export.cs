@@ -44,7 +44,7 @@ namespace WorkspaceAddin
         /// <summary>
         /// creating settings for the form
         /// </summary>
-        private class UserSettingsAnalyzerExport : ApplicationSettingsBase
+        private partial class UserSettingsAnalyzerExport : ApplicationSettingsBase
         {
             /// <summary>
             /// password

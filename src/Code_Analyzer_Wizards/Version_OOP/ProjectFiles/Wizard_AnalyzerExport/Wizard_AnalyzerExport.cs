@@ -14,6 +14,23 @@ namespace WorkspaceAddin
     {
         #region Classen der Parameter
 
+        #region WizardExportParameter
+        /// <summary>
+        /// Index der Parameter in der Parameterliste des Wizards
+        /// </summary>
+        private enum WizardExportParameter
+        {
+            Settings = 0,
+            Equipments = 1,
+            EventClasses = 2,
+            EventGroups = 3,
+            Users = 4,
+            Projects = 5,
+            Archives = 6,
+            Variables = 7
+        }
+        #endregion
+
         #region Basisklasse Parameter
         /// <summary>
         /// Basisklasse Parameter
@@ -938,6 +955,11 @@ namespace WorkspaceAddin
             public Guid ParentReference { get; set; }
 
             /// <summary>
+            /// Die Informationen des Equipments liegen in der Datenbank vor
+            /// </summary>
+            public bool DbInfoAvailable { get; set; }
+
+            /// <summary>
             /// Konstruktor
             /// </summary>
             public EquipmentEntry()
@@ -1038,6 +1060,11 @@ namespace WorkspaceAddin
             /// Name des Rema-Prozessbildes
             /// </summary>
             public string LinkedRema { get; set; }
+
+            /// <summary>
+            /// Equipment, in dem die Variable steht
+            /// </summary>
+            public EquipmentEntry Equipment { get; set; }
 
             /// <summary>
             /// PV-ID
@@ -1565,7 +1592,7 @@ namespace WorkspaceAddin
                         IState State;
                         State = pZRema.StateItem((object)(lngStateCnt));
 
-                        if (State.CheckArt == (int)IRemaEquipmentType.rmStateControl_Binary)
+                        if (State.CheckArt == (int)tpState.tpS_BINAER)
                         {
                             if (State.ReaWertFlanke > 0)
                             {
