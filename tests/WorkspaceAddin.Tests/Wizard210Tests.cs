@@ -38,6 +38,21 @@ namespace WorkspaceAddin.Tests
         }
 
         [Fact]
+        public void AWorkspaceThatFailsAStartUpCheckGetsTheMessageAndNoWizard()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "w210_test_version.xml");
+            File.WriteAllText(file, File.ReadAllText(Sample.WorkspaceFile).Replace("VersionNumber=\"7600\"", "VersionNumber=\"7000\""));
+            MyWorkspace addIn = new MyWorkspace();
+            addIn.Initialize(new zenOn.Workspace(file));
+            Form shown = null;
+
+            Sample.WithWizard(() => addIn.StartWizard("WorkspaceAddin.Wizard_Analyzer_Export"), form => shown = form);
+
+            Assert.IsNotType<Wizard_Analyzer_Export>(shown);
+            Assert.Equal("ERROR", shown.Text);
+        }
+
+        [Fact]
         public void ExportIntoAnEmptyCatalogInsertsAllThatIsSelectedAndWritesTheHistory()
         {
             string catalog = Sample.Catalog("ZA2", "W210_TEST_EXPORT", 2);

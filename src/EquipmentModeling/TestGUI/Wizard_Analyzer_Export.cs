@@ -232,7 +232,10 @@ namespace WorkspaceAddin
 
         public void StartWizard()
         {
-            ShowDialog();
+            if (!IsDisposed)
+            {
+                ShowDialog();
+            }
         }
         #endregion // End of Methods
 
@@ -278,24 +281,28 @@ namespace WorkspaceAddin
             {
                 MessageBox.Show("There is no workspace loaded. Load a workspace!", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.Close();
+                return;
             }
 
             if (myZenWork.Application.VersionNumber < 7110)
             {
                 MessageBox.Show("This Wizard works only with zenon Version 7.00 or higher!", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.Close();
+                return;
             }
 
             if (myZenWork.ActiveDocument == null)
             {
                 MessageBox.Show("There is no active project. Load a project!", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.Close();
+                return;
             }
 
             if (!myZenWork.ActiveDocument.IsCheckedOut())
             {
                 MessageBox.Show("This is a multi-user project. Please select another project", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.Close();
+                return;
             }
 
             this.exportManager = new ExportManager(myZenWork);
