@@ -145,7 +145,7 @@ namespace WorkspaceAddin
                                 tmpMergeEntry.Visualname = tmpDBEntry.Visualname;
                                 tmpMergeEntry.Description = tmpDBEntry.Description;
                                 tmpMergeEntry.Datatype = tmpDBEntry.Datatype;
-                                tmpMergeEntry.Meaning = tmpDBEntry.Meaning;
+                                tmpMergeEntry.Meaning = tmpDBEntry.FirstMeaning;
                                 tmpMergeEntry.FirstMeaning = tmpDBEntry.FirstMeaning;
                                 tmpMergeEntry.FollowMeanings = tmpDBEntry.FollowMeanings;
                                 tmpMergeEntry.Waterfalls = tmpDBEntry.Waterfalls;

@@ -69,9 +69,9 @@ namespace WorkspaceAddin.Tests
         }
 
         [Theory]
-        [InlineData(false, "Line1_PieceCounter", 1, 7, 3, 2)]
-        [InlineData(true, "Line1_Counter", 2, 8, 4, 1)]
-        public void ASecondExportAfterAChangeUpdatesAndDeletesOrOnlyInserts(bool onlyInsert, string counter, int eventClasses, int variables, int archives, int histories)
+        [InlineData(false, "Line1_PieceCounter", 6, 1, 7, 3, 2)]
+        [InlineData(true, "Line1_Counter", 7, 2, 8, 4, 1)]
+        public void ASecondExportAfterAChangeUpdatesAndDeletesOrOnlyInserts(bool onlyInsert, string counter, int equipments, int eventClasses, int variables, int archives, int histories)
         {
             string catalog = Sample.Catalog("ZA2", "W210_TEST_SECOND_" + onlyInsert, 2);
             object manager = Manager(Sample.Workspace());
@@ -79,7 +79,7 @@ namespace WorkspaceAddin.Tests
             SelectAll(manager);
             Export(manager, false);
 
-            string changed = Regex.Replace(File.ReadAllText(Sample.WorkspaceFile), "<AlarmClasses Id=\"2\".*?/>|<Variable Name=\"Line1_Batch\".*?/>|<Archive ShortName=\"A2\".*?</Archive>", "", RegexOptions.Singleline)
+            string changed = Regex.Replace(File.ReadAllText(Sample.WorkspaceFile), "<AlarmClasses Id=\"2\".*?/>|<Group Guid=\"aaaaaaaa-0000-0000-0000-000000000005\".*?/>|<Variable Name=\"Line1_Batch\".*?/>|<Archive ShortName=\"A2\".*?</Archive>", "", RegexOptions.Singleline)
                 .Replace("\"Line1_Counter\"", "\"Line1_PieceCounter\"")
                 .Replace("<User Identification=\"eng1\" Name=\"Engineer\" />", "<User Identification=\"eng1\" Name=\"Engineer\" /><User Identification=\"op2\" Name=\"Operator Two\" />");
             string file = Path.Combine(Path.GetTempPath(), "w210_test_changed.xml");
@@ -91,7 +91,7 @@ namespace WorkspaceAddin.Tests
 
             Assert.Equal("Renamed from 'Line1_Counter' to 'Line1_PieceCounter'", renamed.Single()[1]);
             Assert.Equal(counter, Query(catalog, "SELECT [REFERENCE] FROM dbo.[VARIABLE] WHERE [IMPORT_TAG] = '22222222-0000-0000-0000-000000000001_6'"));
-            Assert.Equal(new[] { eventClasses, 3, variables, archives, histories }, new[] { "EVENTCLASS", "USER", "VARIABLE", "ARCHIV", "EXPORT_HISTORY" }.Select(t => Convert.ToInt32(Query(catalog, "SELECT COUNT(*) FROM dbo.[" + t + "]"))));
+            Assert.Equal(new[] { equipments, eventClasses, 3, variables, archives, histories }, new[] { "EQUIPMENT", "EVENTCLASS", "USER", "VARIABLE", "ARCHIV", "EXPORT_HISTORY" }.Select(t => Convert.ToInt32(Query(catalog, "SELECT COUNT(*) FROM dbo.[" + t + "]"))));
         }
 
         [Fact]
