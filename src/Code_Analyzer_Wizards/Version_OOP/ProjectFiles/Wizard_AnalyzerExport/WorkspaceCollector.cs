@@ -238,7 +238,6 @@ namespace WorkspaceAddin
                         ve.IsRemaLinked = zVariable.IsRemaActiv();
                         if (ve.IsRemaLinked && remaList.TryGetValue(Convert.ToInt32(zVariable.get_DynProperties("Rema")), out remaInfo))
                         {
-                            ve.LinkedRema = remaInfo.Name;
                             foreach (KeyValuePair<long, string> state in remaInfo.States)
                             {
                                 StateNameEntry sne = new StateNameEntry();
