@@ -129,9 +129,6 @@ namespace WorkspaceAddin.Tests
                 byHistorian = Sample.Control<ListView>(form, "lsvVariables").Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(t => t).ToArray();
                 Sample.Control<RadioButton>(form, "rdoEquipment").Checked = true;
                 byEquipment = Sample.Control<ListView>(form, "lsvVariables").Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(t => t).ToArray();
-
-                // keeps the form's "save settings?" question on closing out of the test's way
-                typeof(Wizard_Analyzer_Export).GetField("hasLoadedData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, false);
             });
 
             Assert.Equal(new[] { "Plant", "Line 1", "Capper" }, path);

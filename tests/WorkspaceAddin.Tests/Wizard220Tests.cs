@@ -156,7 +156,6 @@ namespace WorkspaceAddin.Tests
                 Click(form, "btnEqSelectAll");
                 Sample.Control<RadioButton>(form, "rbtnEquipment").Checked = true;
                 listed = Names(Sample.Control<ListView>(form, "lsvVariables").Items.Cast<ListViewItem>().Select(i => i.Text));
-                DismissTheNextMessageBox(form);
             });
 
             Assert.Equal("Line1_Counter|Line1_Running|Line1_Speed|Line1_State", listed);
@@ -288,20 +287,6 @@ namespace WorkspaceAddin.Tests
         {
             return string.Join("|", controller.GetSettingDBHost, controller.GetSettingDBInstance, controller.GetSettingDBName, controller.GetSettingDBUser,
                 controller.GetSettingDBPassword, controller.GetSettingIsWindows, controller.GetSettingDBDataSelected, controller.GetSettingOnlyInsertAllowed);
-        }
-
-        /// <summary>Answers the next message box (the wizard's "save settings?" on closing) with its close button.</summary>
-        private static void DismissTheNextMessageBox(Form wizard)
-        {
-            Timer timer = new Timer { Interval = 200 };
-            timer.Tick += (s, e) =>
-            {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f != wizard);
-                if (box == null) return;
-                timer.Stop();
-                box.Close();
-            };
-            timer.Start();
         }
 
         #endregion
