@@ -217,23 +217,27 @@ namespace WorkspaceAddin
             {
                 MessageBox.Show("There is no workspace loaded. Load a workspace!", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.Close();
+                return;
             }
 
             if (myZenWork.Application.VersionNumber < ZENON_VERSION)
             {
                 MessageBox.Show("This Wizard works only with zenon Version 7.20 or higher!", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.Close();
+                return;
             }
 
             if (myZenWork.ActiveDocument == null)
             {
                 MessageBox.Show("There is no active project. Load a project!", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.Close();
+                return;
             }
 
             if (DRABEVAN.GeneralClasses.ZenonHelpers.CheckMultiUser(myZenWork))
             {
                 this.Close();
+                return;
             }
 
             controller = new Controller(myZenWork);
@@ -273,7 +277,7 @@ namespace WorkspaceAddin
 
         public void StartWizard()
         {
-            this.ShowDialog();
+            if (!this.IsDisposed) this.ShowDialog();
         }
 
         #endregion

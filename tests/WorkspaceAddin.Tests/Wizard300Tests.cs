@@ -31,6 +31,18 @@ namespace WorkspaceAddin.Tests
         }
 
         [Fact]
+        public void AWorkspaceWithoutActiveProjectGetsTheMessageAndNoWizard()
+        {
+            MyWorkspace addIn = new MyWorkspace();
+            addIn.Initialize(Sample.ChangedWorkspace(root => root.SetAttributeValue("ActiveProject", "")));
+            Form shown = null;
+
+            Sample.WithWizard(() => addIn.StartWizard("WorkspaceAddin.Wizard_Export300"), form => shown = form);
+
+            Assert.Equal("ERROR", shown.Text);
+        }
+
+        [Fact]
         public void ConnectionCheckAcceptsOnlyAnAnalyzer300DatabaseAndTheRightLogin()
         {
             Controller controller = new Controller(Sample.Workspace());
