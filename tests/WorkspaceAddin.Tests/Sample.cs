@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using System.Xml.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -39,20 +38,18 @@ namespace WorkspaceAddin.Tests
             return name;
         }
 
-        /// <summary>A copy of the sample workspace with its file changed.</summary>
-        public static zenOn.Workspace ChangedWorkspace(Action<XElement> change)
+        /// <summary>A copy of the sample workspace (with its Sankey file) in a new folder, its file's text changed: the copy's file.</summary>
+        public static string ChangedWorkspaceFile(Func<string, string> change)
         {
+            string sample = Path.GetDirectoryName(WorkspaceFile);
             string folder = Path.Combine(Path.GetTempPath(), "workspace-" + Guid.NewGuid().ToString("N"));
-            foreach (string file in Directory.GetFiles(Path.GetDirectoryName(WorkspaceFile), "*", SearchOption.AllDirectories))
+            foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
             {
-                string copy = folder + file.Substring(Path.GetDirectoryName(WorkspaceFile).Length);
+                string copy = folder + file.Substring(sample.Length);
                 Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
+                File.WriteAllText(copy, file == WorkspaceFile ? change(File.ReadAllText(file)) : File.ReadAllText(file));
             }
-            XElement root = XElement.Load(Path.Combine(folder, "Workspace.xml"));
-            change(root);
-            root.Save(Path.Combine(folder, "Workspace.xml"));
-            return new zenOn.Workspace(Path.Combine(folder, "Workspace.xml"));
+            return Path.Combine(folder, "Workspace.xml");
         }
 
         /// <summary>The rows of a query, read back through the server.</summary>

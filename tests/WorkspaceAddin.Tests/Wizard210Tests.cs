@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -40,8 +38,7 @@ namespace WorkspaceAddin.Tests
         [Fact]
         public void AWorkspaceThatFailsAStartUpCheckGetsTheMessageAndNoWizard()
         {
-            string file = Path.Combine(Path.GetTempPath(), "w210_test_version.xml");
-            File.WriteAllText(file, File.ReadAllText(Sample.WorkspaceFile).Replace("VersionNumber=\"7600\"", "VersionNumber=\"7000\""));
+            string file = Sample.ChangedWorkspaceFile(xml => xml.Replace("VersionNumber=\"7600\"", "VersionNumber=\"7000\""));
             MyWorkspace addIn = new MyWorkspace();
             addIn.Initialize(new zenOn.Workspace(file));
             Form shown = null;
@@ -79,11 +76,9 @@ namespace WorkspaceAddin.Tests
             SelectAll(manager);
             Export(manager, false);
 
-            string changed = Regex.Replace(File.ReadAllText(Sample.WorkspaceFile), "<AlarmClasses Id=\"2\".*?/>|<Group Guid=\"aaaaaaaa-0000-0000-0000-000000000005\".*?/>|<Variable Name=\"Line1_Batch\".*?/>|<Archive ShortName=\"A2\".*?</Archive>", "", RegexOptions.Singleline)
+            string file = Sample.ChangedWorkspaceFile(xml => Regex.Replace(xml, "<AlarmClasses Id=\"2\".*?/>|<Group Guid=\"aaaaaaaa-0000-0000-0000-000000000005\".*?/>|<Variable Name=\"Line1_Batch\".*?/>|<Archive ShortName=\"A2\".*?</Archive>", "", RegexOptions.Singleline)
                 .Replace("\"Line1_Counter\"", "\"Line1_PieceCounter\"")
-                .Replace("<User Identification=\"eng1\" Name=\"Engineer\" />", "<User Identification=\"eng1\" Name=\"Engineer\" /><User Identification=\"op2\" Name=\"Operator Two\" />");
-            string file = Path.Combine(Path.GetTempPath(), "w210_test_changed.xml");
-            File.WriteAllText(file, changed);
+                .Replace("<User Identification=\"eng1\" Name=\"Engineer\" />", "<User Identification=\"eng1\" Name=\"Engineer\" /><User Identification=\"op2\" Name=\"Operator Two\" />"));
             manager = Manager(new zenOn.Workspace(file));
             List<string[]> renamed = Load(manager, catalog, onlyInsert);
             SelectAll(manager);
@@ -222,11 +217,7 @@ namespace WorkspaceAddin.Tests
 
         private static object Query(string catalog, string sql)
         {
-            using (SqlConnection connection = new SqlConnection("Data Source=localhost\\ZA2;Initial Catalog=" + catalog + ";User ID=" + Sample.User + ";Password=" + Sample.Password))
-            {
-                connection.Open();
-                return new SqlCommand(sql, connection).ExecuteScalar();
-            }
+            return Sample.Rows("ZA2", catalog, sql).Select(row => row[0]).SingleOrDefault();
         }
     }
 }

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -35,7 +33,7 @@ namespace WorkspaceAddin.Tests
         {
             Form shown = null;
 
-            WithWizard(new zenOn.Workspace(Copy(xml => xml.Replace("VersionNumber=\"7600\"", "VersionNumber=\"7000\""))), form => shown = form);
+            WithWizard(new zenOn.Workspace(Sample.ChangedWorkspaceFile(xml => xml.Replace("VersionNumber=\"7600\"", "VersionNumber=\"7000\""))), form => shown = form);
 
             Assert.IsNotType<Wizard_Export>(shown);
             Assert.Equal("ERROR", shown.Text);
@@ -107,7 +105,7 @@ namespace WorkspaceAddin.Tests
             List<string[]> renamed;
             Export(Sample.WorkspaceFile, catalog, false, out renamed);
             // Line1_Counter renamed, Line1_Speed_Setpoint removed, Line1_Mode (multi-binary REMA) added
-            string changed = Copy(xml => Regex.Replace(xml.Replace("Variable Name=\"Line1_Counter\"", "Variable Name=\"Line1_Output\""), "<Variable Name=\"Line1_Speed_Setpoint\"[^>]*>",
+            string changed = Sample.ChangedWorkspaceFile(xml => Regex.Replace(xml.Replace("Variable Name=\"Line1_Counter\"", "Variable Name=\"Line1_Output\""), "<Variable Name=\"Line1_Speed_Setpoint\"[^>]*>",
                 "<Variable Name=\"Line1_Mode\" PvID=\"8\" DataType=\"INT\" IsSimple=\"1\" RangeMin=\"0\" RangeMax=\"3\" Unit=\"\" Digits=\"0\" Recourceslabel=\"\" Tagname=\"Line 1 mode\" " +
                 "VisualName=\"\" Meaning=\"\" WaterfallParam=\"\" SystemModelGroup=\"\" HystNeg=\"0\" HystPos=\"0\" Rema=\"4\" RemaActiv=\"true\" />"));
             const string variables = "SELECT [REFERENCE], [VISUALNAME] FROM dbo.[VARIABLE] ORDER BY [ID]";
@@ -128,7 +126,7 @@ namespace WorkspaceAddin.Tests
         {
             string catalog = Sample.Catalog("ZA2", "T220_SANKEY", 3);
             // 2.20 reads the archive calculation "sum" as the character '2' (50)
-            string file = Copy(xml => xml.Replace("<ArchiveVar Variable=\"Energy_Total\" Calculation=\"2\" />", "<ArchiveVar Variable=\"Energy_Total\" Calculation=\"50\" />"));
+            string file = Sample.ChangedWorkspaceFile(xml => xml.Replace("<ArchiveVar Variable=\"Energy_Total\" Calculation=\"2\" />", "<ArchiveVar Variable=\"Energy_Total\" Calculation=\"50\" />"));
             List<string[]> renamed;
 
             Assert.Contains("       Insert: 'Line 1 energy flow' successfull!", Export(file, catalog, false, out renamed));
@@ -228,35 +226,7 @@ namespace WorkspaceAddin.Tests
         /// <summary>The rows of a statement on the catalog, the columns joined by '|'.</summary>
         private static string[] Rows(string catalog, string sql)
         {
-            List<string> rows = new List<string>();
-            string connection = string.Format(@"Data Source=localhost\ZA2;Initial Catalog={0};User ID={1};Password={2}", catalog, Sample.User, Sample.Password);
-            using (SqlConnection db = new SqlConnection(connection))
-            using (SqlCommand command = new SqlCommand(sql, db))
-            {
-                db.Open();
-                using (SqlDataReader reader = command.ExecuteReader())
-                {
-                    while (reader.Read())
-                    {
-                        object[] row = new object[reader.FieldCount];
-                        reader.GetValues(row);
-                        rows.Add(string.Join("|", row));
-                    }
-                }
-            }
-            return rows.ToArray();
-        }
-
-        /// <summary>A changed copy of the sample workspace (with its Sankey file) in a new folder.</summary>
-        private static string Copy(Func<string, string> change)
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "w220_" + Guid.NewGuid().ToString("N"));
-            string reports = Path.Combine(folder, "Plant_A", "Reports");
-            Directory.CreateDirectory(reports);
-            File.Copy(Path.Combine(Path.GetDirectoryName(Sample.WorkspaceFile), "Plant_A", "Reports", "SK_Line1.xml"), Path.Combine(reports, "SK_Line1.xml"));
-            string file = Path.Combine(folder, "Workspace.xml");
-            File.WriteAllText(file, change(File.ReadAllText(Sample.WorkspaceFile)));
-            return file;
+            return Sample.Rows("ZA2", catalog, sql).Select(row => string.Join("|", row)).ToArray();
         }
 
         /// <summary>Clicks a button on its page of the wizard.</summary>

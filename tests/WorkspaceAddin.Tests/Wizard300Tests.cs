@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using System.Xml.Linq;
+using System.Text.RegularExpressions;
 using DRABEVAN.Wizard_Export_300.Controller;
 using DRABEVAN.Wizard_Export_300.Enums;
 using DRABEVAN.Wizard_Export_300.ErrorHandling;
@@ -34,7 +34,7 @@ namespace WorkspaceAddin.Tests
         public void AWorkspaceWithoutActiveProjectGetsTheMessageAndNoWizard()
         {
             MyWorkspace addIn = new MyWorkspace();
-            addIn.Initialize(Sample.ChangedWorkspace(root => root.SetAttributeValue("ActiveProject", "")));
+            addIn.Initialize(new zenOn.Workspace(Sample.ChangedWorkspaceFile(xml => xml.Replace("ActiveProject=\"Plant_A\"", "ActiveProject=\"\""))));
             Form shown = null;
 
             Sample.WithWizard(() => addIn.StartWizard("WorkspaceAddin.Wizard_Export300"), form => shown = form);
@@ -108,25 +108,18 @@ namespace WorkspaceAddin.Tests
         [Fact]
         public void SecondExportUpdatesAndDeletesOrOnlyInserts()
         {
-            Action<XElement> change = root =>
-            {
-                root.Descendants("AlarmClasses").Single(c => (string)c.Attribute("Name") == "Warning").SetAttributeValue("Name", "Warnings");
-                XElement plant = root.Elements("Project").Single(p => (string)p.Attribute("Name") == "Plant_A");
-                plant.Elements("Variable").Single(v => (string)v.Attribute("Name") == "Line1_Counter").SetAttributeValue("Name", "Line1_Count");
-                plant.Elements("Variable").Single(v => (string)v.Attribute("Name") == "Line1_Speed_Setpoint").Remove();
-                XElement added = new XElement(plant.Elements("Variable").Single(v => (string)v.Attribute("Name") == "Line1_Batch"));
-                added.SetAttributeValue("Name", "Line1_Order");
-                added.SetAttributeValue("PvID", "8");
-                plant.Add(added);
-            };
+            // an alarm class and a variable renamed, a variable removed, one added
+            string changed = Sample.ChangedWorkspaceFile(xml => Regex.Replace(xml, "<Variable Name=\"Line1_Speed_Setpoint\".*?/>", "", RegexOptions.Singleline)
+                .Replace("Name=\"Warning\"", "Name=\"Warnings\"").Replace("Name=\"Line1_Counter\"", "Name=\"Line1_Count\"")
+                .Replace("<Rema ID=\"1\"", "<Variable Name=\"Line1_Order\" PvID=\"8\" DataType=\"STRING\" IsSimple=\"1\" Tagname=\"Line 1 order\" VisualName=\"Line 1 order\" Meaning=\"\" WaterfallParam=\"\" SystemModelGroup=\"\" />\n<Rema ID=\"1\""));
             string onlyInsert = Sample.Catalog("ZA3", "T300_OnlyInsert", 4);
             string update = Sample.Catalog("ZA3", "T300_Update", 4);
             Export(SelectAll(Load(Sample.Workspace(), onlyInsert, true)), true, false);
             Export(SelectAll(Load(Sample.Workspace(), update, true)), true, false);
 
             List<string[]> renamed;
-            Export(SelectAll(Load(Sample.ChangedWorkspace(change), onlyInsert, true)), true, false);
-            Controller controller = Load(Sample.ChangedWorkspace(change), update, false, out renamed);
+            Export(SelectAll(Load(new zenOn.Workspace(changed), onlyInsert, true)), true, false);
+            Controller controller = Load(new zenOn.Workspace(changed), update, false, out renamed);
             Export(SelectAll(controller), false, true);
 
             Assert.Equal(new[] { "Event class |Renamed from 'Warning' to 'Warnings'", "Variable |Renamed from 'Line1_Counter' to 'Line1_Count'" }, renamed.Select(r => string.Join("|", r)));
