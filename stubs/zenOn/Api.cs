@@ -77,7 +77,6 @@ namespace zenOn
         tpRema Type { get; }
         string Name { get; }
         int StateCount { get; }
-        IState StateItem(int index);
         IState StateItem(object index);
     }
 

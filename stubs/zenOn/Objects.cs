@@ -79,9 +79,7 @@ namespace zenOn
 
         public int StateCount { get { return element.Elements("State").Count(); } }
 
-        public IState StateItem(int index) { return new State(workspace, element.Elements("State").ElementAt(index)); }
-
-        public IState StateItem(object index) { return StateItem(Convert.ToInt32(index)); }
+        public IState StateItem(object index) { return new State(workspace, element.Elements("State").ElementAt(Convert.ToInt32(index))); }
     }
 
     public class State : ZenObject, IState
