@@ -63,6 +63,12 @@ namespace WorkspaceAddin.Tests
             Assert.Equal(new[] { 7, 2, 2, 2, 2, 1, 8, 7, 1, 2, 2, 4, 3, 6, 1 }, tables.Select(t => Convert.ToInt32(Query(catalog, "SELECT COUNT(*) FROM dbo.[" + t + "]"))));
             Assert.Equal("11111111-0000-0000-0000-000000000001", Query(catalog, "SELECT [GLOBAL_PROJECT] FROM dbo.[EXPORT_HISTORY]"));
             Assert.Equal(1, Query(catalog, "SELECT [PARENT_ID] FROM dbo.[ARCHIV] WHERE [REFERENCE] = 'A2'"));
+
+            // the same workspace again: the state names read back, nothing to update
+            manager = Manager(Sample.Workspace());
+            Load(manager, catalog, false);
+            SelectAll(manager);
+            Assert.Equal("   Insert(s): 0   Update(s): 0   Deleted: 0   Error(s): 0", Export(manager, false));
         }
 
         [Theory]
@@ -207,12 +213,14 @@ namespace WorkspaceAddin.Tests
             }
         }
 
-        /// <summary>The Finish page's export; fails unless its log ends without errors.</summary>
-        private static void Export(object manager, bool onlyInsert)
+        /// <summary>The Finish page's export; fails unless its log ends without errors, else its counts.</summary>
+        private static string Export(object manager, bool onlyInsert)
         {
             ListBox log = new ListBox();
             Call(manager, "ExportData", log, new ProgressBar(), onlyInsert, 0u);
-            Assert.EndsWith("Error(s): 0", log.Items.Cast<string>().Single(l => l.Contains("Insert(s):")));
+            string counts = log.Items.Cast<string>().Single(l => l.Contains("Insert(s):"));
+            Assert.EndsWith("Error(s): 0", counts);
+            return counts;
         }
 
         private static object Query(string catalog, string sql)

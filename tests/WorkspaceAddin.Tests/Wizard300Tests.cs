@@ -120,7 +120,7 @@ namespace WorkspaceAddin.Tests
             List<string[]> renamed;
             Export(SelectAll(Load(new zenOn.Workspace(changed), onlyInsert, true)), true, false);
             Controller controller = Load(new zenOn.Workspace(changed), update, false, out renamed);
-            Export(SelectAll(controller), false, true);
+            ListBox log = Export(SelectAll(controller), false, true);
 
             Assert.Equal(new[] { "Event class |Renamed from 'Warning' to 'Warnings'", "Variable |Renamed from 'Line1_Counter' to 'Line1_Count'" }, renamed.Select(r => string.Join("|", r)));
             string variables = "SELECT [REFERENCE] FROM dbo.[VARIABLE] WHERE [PROJECT_ID] = 1 ORDER BY [REFERENCE]";
@@ -131,6 +131,8 @@ namespace WorkspaceAddin.Tests
             Assert.Equal("Warning", Sample.Rows("ZA3", onlyInsert, eventClass).Single()[0]);
             Assert.Equal("Warnings", Sample.Rows("ZA3", update, eventClass).Single()[0]);
             Assert.Equal(2, Count(update, "EXPORT_HISTORY"));
+            Assert.Contains("       Update: 'Line 1 counter' successfull!", log.Items.Cast<string>());
+            Assert.DoesNotContain("       Update: 'Line 1 running' successfull!", log.Items.Cast<string>());
         }
 
         [Fact]

@@ -355,7 +355,7 @@ namespace WorkspaceAddin
             {
                 Dictionary<string, StateNameEntry> StateNameDic = new Dictionary<string, StateNameEntry>();
                 SqlDataReader SqlDataR = null;
-                string GuidCheck = @"^\w{8}-\w{4}-\w{4}-\w{4}-\w{12}_\w{4}_\w{1}";
+                string GuidCheck = @"^\w{8}-\w{4}-\w{4}-\w{4}-\w{12}_\w+_\w{1}";
                 try
                 {
                     SqlDataR  = selectDataSet("SELECT *" + "FROM dbo.[STATENAME] WHERE " + VariableID.ToString() + "= dbo.[STATENAME].VARIABLE_ID;");

@@ -1475,7 +1475,7 @@ namespace DRABEVAN.Wizard_Export_300.Model
         {
             Dictionary<string, StateNameEntry> Entries = new Dictionary<string, StateNameEntry>();
             SqlDataReader dr = null;
-            string pattern = @"^\w{8}-\w{4}-\w{4}-\w{4}-\w{12}_\w{4}_\w{1}";
+            string pattern = @"^\w{8}-\w{4}-\w{4}-\w{4}-\w{12}_\w+_\w{1}";
             try
             {
                 dr = this.selectDataSet("SELECT *FROM dbo.[STATENAME] WHERE " + VariableID.ToString() + "= dbo.[STATENAME].VARIABLE_ID;");
