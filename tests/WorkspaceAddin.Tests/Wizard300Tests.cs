@@ -170,6 +170,13 @@ namespace WorkspaceAddin.Tests
                 Sample.Handle(form, "lsvVariables_ColumnClick", new ColumnClickEventArgs(4));
                 Assert.Equal("Total energy", variables.Items[0].SubItems[4].Text);
 
+                Sample.Control<TabControl>(form, "tabMenu").SelectedIndex = 6;
+                ListView projects = Sample.Control<ListView>(form, "lsvProjects");
+                projects.Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text == "Plant_A").Selected = true;
+                Sample.Control<TextBox>(form, "txtProjectServer").Text = "SRV9";
+                Sample.Handle(form, "txtProjectServer_KeyPress", new KeyPressEventArgs('\r'));
+                Assert.Equal("SRV9", projects.Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text == "Plant_A").SubItems[3].Text);
+
                 Sample.Handle(form, "btnVariableSelectAll_Click");
                 Assert.All(variables.Items.Cast<ListViewItem>(), i => Assert.True(((VariableEntry)i.Tag).IsSelected));
                 Sample.Handle(form, "btnVariableDeselectAll_Click");
