@@ -139,12 +139,9 @@ namespace WorkspaceAddin.Tests
         public void SelectionPagesCascadeFilterAndSort()
         {
             string catalog = Sample.Catalog("ZA3", "T300_Pages", 4);
-            MyWorkspace addIn = new MyWorkspace();
-            addIn.Initialize(Sample.Workspace());
 
-            Sample.WithWizard(() => addIn.StartWizard("WorkspaceAddin.Wizard_Export300"), form =>
+            WithLoadedWizard(catalog, form =>
             {
-                LoadInForm(form, catalog);
                 Sample.Handle(form, "btnProjectsSelectAll_Click");
                 ListView variables = Sample.Control<ListView>(form, "lsvVariables");
                 Assert.Equal(7, variables.Items.Count);
@@ -188,12 +185,9 @@ namespace WorkspaceAddin.Tests
         public void FinishPageShowsTheLogAndCtrlCCopiesIt()
         {
             string catalog = Sample.Catalog("ZA3", "T300_Finish", 4);
-            MyWorkspace addIn = new MyWorkspace();
-            addIn.Initialize(Sample.Workspace());
 
-            Sample.WithWizard(() => addIn.StartWizard("WorkspaceAddin.Wizard_Export300"), form =>
+            WithLoadedWizard(catalog, form =>
             {
-                LoadInForm(form, catalog);
                 Sample.Handle(form, "btnUserSelectAll_Click");
                 Sample.Handle(form, "btnFinish_Click");
                 ListBox log = Sample.Control<ListBox>(form, "lsbFinish");
@@ -266,15 +260,21 @@ namespace WorkspaceAddin.Tests
             return controller;
         }
 
-        /// <summary>Fills in the Settings page and clicks "Load data".</summary>
-        private static void LoadInForm(Form form, string catalog)
+        /// <summary>Opens the wizard from the add-in, fills in the Settings page and clicks "Load data" before the check.</summary>
+        private static void WithLoadedWizard(string catalog, Action<Form> check)
         {
-            Sample.Control<ComboBox>(form, "cboAuthentication").SelectedIndex = 1;
-            Sample.Control<TextBox>(form, "txtDBHost").Text = "localhost";
-            Sample.Control<TextBox>(form, "txtUserName").Text = Sample.User;
-            Sample.Control<TextBox>(form, "txtPassword").Text = Sample.Password;
-            Sample.Control<TextBox>(form, "txtDBName").Text = catalog;
-            Sample.Handle(form, "btnLoadData_Click");
+            MyWorkspace addIn = new MyWorkspace();
+            addIn.Initialize(Sample.Workspace());
+            Sample.WithWizard(() => addIn.StartWizard("WorkspaceAddin.Wizard_Export300"), form =>
+            {
+                Sample.Control<ComboBox>(form, "cboAuthentication").SelectedIndex = 1;
+                Sample.Control<TextBox>(form, "txtDBHost").Text = "localhost";
+                Sample.Control<TextBox>(form, "txtUserName").Text = Sample.User;
+                Sample.Control<TextBox>(form, "txtPassword").Text = Sample.Password;
+                Sample.Control<TextBox>(form, "txtDBName").Text = catalog;
+                Sample.Handle(form, "btnLoadData_Click");
+                check(form);
+            });
         }
 
         private static IEnumerable<TreeNode> Descendants(TreeNodeCollection nodes)
