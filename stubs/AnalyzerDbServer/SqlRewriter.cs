@@ -7,10 +7,9 @@
 // Only what SQLite lacks is rewritten, one rule each:
 //   dbo.zrsGetDatabaseVersion()        -> (SELECT [VERSION] FROM dbo.[ZRS_DATABASE_VERSION])
 //   USE [db]                           -> carried out by the server (switches the attached catalog)
-//   ALTER INDEX [i] ON [T] REBUILD ... -> REINDEX dbo.[i]   (ALTER INDEX ALL ON [T] ... -> REINDEX [T])
+//   ALTER INDEX [i] ON [T] REBUILD ... -> REINDEX dbo.[i]
 //   EXEC sp_updatestats ...            -> ANALYZE
 //   UPDATE T SET ... FROM T WHERE ...  -> UPDATE T SET ... WHERE ...   (T-SQL's FROM naming the target again)
-//   N'text'                            -> 'text'
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -108,9 +107,8 @@ namespace AnalyzerDbServer
                     i = end + 2;
                     tokens.Add(new Token(TokenKind.Space, " "));
                 }
-                else if (c == '\'' || ((c == 'N' || c == 'n') && i + 1 < n && sql[i + 1] == '\''))
+                else if (c == '\'')
                 {
-                    if (c != '\'') { i++; start = i; }   // N'text' -> 'text'
                     i = EndOfQuoted(sql, i, '\'');
                     if (i < 0) throw new DbError(105, "Unclosed quotation mark after the character string '" + sql.Substring(start + 1) + "'.");
                     tokens.Add(new Token(TokenKind.String, sql.Substring(start, i - start)));
@@ -225,26 +223,12 @@ namespace AnalyzerDbServer
             return st;
         }
 
-        /// <summary>ALTER INDEX [i] ON [dbo].[T] REBUILD|REORGANIZE ... -> REINDEX dbo.[i] (ALL -> REINDEX [T]).</summary>
+        /// <summary>ALTER INDEX [i] ON [dbo].[T] REBUILD ... -> REINDEX dbo.[i].</summary>
         private static Statement AlterIndex(Statement st, List<Token> sig)
         {
-            int on = sig.FindIndex(t => t.Is("ON"));
-            if (sig.Count < 5 || on != 3 || !sig[2].IsName)
-                return Fail(st, 102, "Incorrect syntax near 'INDEX'.");
-            int action = on + 1;
-            while (action < sig.Count && (sig[action].IsName || sig[action].IsPunct(".")) && !sig[action].Is("REBUILD") && !sig[action].Is("REORGANIZE"))
-                action++;
-            if (action >= sig.Count || !(sig[action].Is("REBUILD") || sig[action].Is("REORGANIZE")))
-                return Fail(st, 102, "Only ALTER INDEX ... REBUILD / REORGANIZE is supported here.");
-            if (sig[2].Is("ALL"))
-            {
-                var table = sig.Skip(on + 1).Take(action - on - 1).Where(t => t.IsName).Last();
-                st.Text = "REINDEX dbo." + Quote(table.Name);
-            }
-            else
-            {
-                st.Text = "REINDEX dbo." + Quote(sig[2].Name);
-            }
+            if (sig.Count < 5 || !sig[2].IsName || !sig[3].Is("ON") || !sig.Any(t => t.Is("REBUILD")))
+                return Fail(st, 102, "Only ALTER INDEX [name] ON [table] REBUILD ... is supported here.");
+            st.Text = "REINDEX dbo." + Quote(sig[2].Name);
             return st;
         }
 
