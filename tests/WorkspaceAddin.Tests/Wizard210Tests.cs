@@ -128,6 +128,8 @@ namespace WorkspaceAddin.Tests
 
                 Sample.Control<RadioButton>(form, "rdoHistorians").Checked = true;
                 byHistorian = Sample.Control<ListView>(form, "lsvVariables").Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(t => t).ToArray();
+                // Line1_Running stands in Filler and Capper
+                capper.Parent.Nodes.Cast<TreeNode>().Single(n => n.Text == "Filler").Checked = true;
                 Sample.Control<RadioButton>(form, "rdoEquipment").Checked = true;
                 byEquipment = Sample.Control<ListView>(form, "lsvVariables").Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(t => t).ToArray();
             });

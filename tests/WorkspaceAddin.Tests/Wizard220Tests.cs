@@ -86,7 +86,7 @@ namespace WorkspaceAddin.Tests
 
             string[] log = Export(Sample.WorkspaceFile, catalog, false, out renamed);
 
-            Assert.Equal("   Insert(s): 33   Update(s): 0   Deleted: 0   Error(s): 1   Warning(s): 0", Summary(log));
+            Assert.Equal("   Insert(s): 34   Update(s): 0   Deleted: 0   Error(s): 0   Warning(s): 0", Summary(log));
             Assert.Equal(new[] { "Line1_Speed|1|bpm|1|0.5|900|100.5", "Line1_Speed_Setpoint|1|bpm|0|0|0|0", "Line1_Running|0||0|0|0|0", "Line1_State|1||0|0|0|0",
                 "Line1_Batch|2||0|0|0|0", "Line1_Counter|1|pcs|0|0|0|0", "Energy_Total|1|kWh|2|0|0|0" },
                 Rows(catalog, "SELECT [REFERENCE], [DATATYPE], [UNIT], [DECIMALS], [HYSTERESIS_POS], [LIMIT1_MAX], [LIMIT2_MIN] FROM dbo.[VARIABLE] ORDER BY [ID]"));
@@ -110,26 +110,36 @@ namespace WorkspaceAddin.Tests
                 "VisualName=\"\" Meaning=\"\" WaterfallParam=\"\" SystemModelGroup=\"\" HystNeg=\"0\" HystPos=\"0\" Rema=\"4\" RemaActiv=\"true\" />"));
             const string variables = "SELECT [REFERENCE], [VISUALNAME] FROM dbo.[VARIABLE] ORDER BY [ID]";
 
-            Assert.Equal("   Insert(s): 1   Update(s): 0   Deleted: 0   Error(s): 1   Warning(s): 0", Summary(Export(changed, catalog, true, out renamed)));
+            Assert.Equal("   Insert(s): 1   Update(s): 0   Deleted: 0   Error(s): 0   Warning(s): 0", Summary(Export(changed, catalog, true, out renamed)));
             Assert.Equal("Variable |Renamed from 'Line1_Counter' to 'Line1_Output'", string.Join("|", renamed.Single()));
             Assert.Equal(new[] { "Line1_Speed|Line1_Speed", "Line1_Speed_Setpoint|Line1_Speed_Setpoint", "Line1_Running|Line1_Running", "Line1_State|Line1_State",
                 "Line1_Batch|Line1_Batch", "Line1_Counter|Line1_Counter", "Energy_Total|Energy_Total", "Line1_Mode|Line1_Mode" }, Rows(catalog, variables));
             Assert.Equal(new[] { "Manual", "Automatic" }, Rows(catalog, "SELECT s.[TEXT] FROM dbo.[STATENAME] s, dbo.[VARIABLE] v WHERE s.[VARIABLE_ID] = v.[ID] AND v.[REFERENCE] = 'Line1_Mode'"));
 
-            Assert.Equal("   Insert(s): 0   Update(s): 1   Deleted: 1   Error(s): 1   Warning(s): 0", Summary(Export(changed, catalog, false, out renamed)));
+            Assert.Equal("   Insert(s): 0   Update(s): 1   Deleted: 1   Error(s): 0   Warning(s): 0", Summary(Export(changed, catalog, false, out renamed)));
             Assert.Equal(new[] { "Line1_Speed|Line1_Speed", "Line1_Running|Line1_Running", "Line1_State|Line1_State",
                 "Line1_Batch|Line1_Batch", "Line1_Output|Line1_Counter", "Energy_Total|Energy_Total", "Line1_Mode|Line1_Mode" }, Rows(catalog, variables));
+        }
+
+        [Fact]
+        public void AnUpdatedVariableKeepsTheDecimalsOfItsHysteresisAndLimits()
+        {
+            string catalog = Sample.Catalog("ZA2", "T220_DECIMALS", 3);
+            List<string[]> renamed;
+            Export(Sample.WorkspaceFile, catalog, false, out renamed);
+
+            Export(Sample.ChangedWorkspaceFile(xml => xml.Replace("Tagname=\"Line 1 filling speed\"", "Tagname=\"Filler speed\"")), catalog, false, out renamed);
+
+            Assert.Equal(new[] { "Filler speed|0.5|0.5|900|100.5" }, Rows(catalog, "SELECT [DESCRIPTION], [HYSTERESIS_NEG], [HYSTERESIS_POS], [LIMIT1_MAX], [LIMIT2_MIN] FROM dbo.[VARIABLE] WHERE [REFERENCE] = 'Line1_Speed'"));
         }
 
         [Fact]
         public void ASankeyDiagramIsExportedWhenItsArchiveVariableIsInTheCatalog()
         {
             string catalog = Sample.Catalog("ZA2", "T220_SANKEY", 3);
-            // 2.20 reads the archive calculation "sum" as the character '2' (50)
-            string file = Sample.ChangedWorkspaceFile(xml => xml.Replace("<ArchiveVar Variable=\"Energy_Total\" Calculation=\"2\" />", "<ArchiveVar Variable=\"Energy_Total\" Calculation=\"50\" />"));
             List<string[]> renamed;
 
-            Assert.Contains("       Insert: 'Line 1 energy flow' successfull!", Export(file, catalog, false, out renamed));
+            Assert.Contains("       Insert: 'Line 1 energy flow' successfull!", Export(Sample.WorkspaceFile, catalog, false, out renamed));
             Assert.Equal(new[] { "Main meter|Line 1|Energy_Total|B1|2" }, Rows(catalog, "SELECT s.[NAME], d.[NAME], v.[REFERENCE], a.[REFERENCE], x.[COMPRESSION] " +
                 "FROM dbo.[SANKEY_VARIABLE] x, dbo.[SANKEY_OBJECT] s, dbo.[SANKEY_OBJECT] d, dbo.[VARIABLE] v, dbo.[ARCHIV] a " +
                 "WHERE x.[SOURCE_OBJECT_ID] = s.[ID] AND x.[DESTINATION_OBJECT_ID] = d.[ID] AND x.[VARIABLE_ID] = v.[ID] AND x.[ARCHIV_ID] = a.[ID]"));

@@ -58,6 +58,18 @@ namespace WorkspaceAddin.Tests
         }
 
         [Fact]
+        public void ACatalogExportedFromAnotherGlobalProjectIsRefusedAsTheWrongGlobalProject()
+        {
+            string catalog = Sample.Catalog("ZA3", "T300_Global", 4);
+            Export(SelectAll(Load(Sample.Workspace(), catalog, true)), true, false);
+            Controller controller = new Controller(new zenOn.Workspace(Sample.ChangedWorkspaceFile(xml => xml.Replace("11111111-0000-0000-0000-000000000001", "11111111-0000-0000-0000-000000000009"))));
+
+            controller.SetConnectionString(Sample.User, Sample.Password, catalog, "localhost", false);
+            Assert.Equal(ErrorCode.Successful, controller.CheckConnection());
+            Assert.Equal(ErrorCode.WrongGlobalProject, controller.CheckGlobalProject());
+        }
+
+        [Fact]
         public void LoadDataReadsTheWorkspaceIncludingUnloadedProjects()
         {
             Controller controller = Load(Sample.Workspace(), Sample.Catalog("ZA3", "T300_Load", 4), true);
@@ -133,6 +145,18 @@ namespace WorkspaceAddin.Tests
             Assert.Equal(2, Count(update, "EXPORT_HISTORY"));
             Assert.Contains("       Update: 'Line 1 counter' successfull!", log.Items.Cast<string>());
             Assert.DoesNotContain("       Update: 'Line 1 running' successfull!", log.Items.Cast<string>());
+        }
+
+        [Fact]
+        public void AnUpdatedVariableKeepsTheDecimalsOfItsHysteresisAndLimits()
+        {
+            string catalog = Sample.Catalog("ZA3", "T300_Decimals", 4);
+            Export(SelectAll(Load(Sample.Workspace(), catalog, true)), true, false);
+
+            zenOn.Workspace changed = new zenOn.Workspace(Sample.ChangedWorkspaceFile(xml => xml.Replace("Tagname=\"Line 1 filling speed\"", "Tagname=\"Filler speed\"")));
+            Export(SelectAll(Load(changed, catalog, false)), false, false);
+
+            Assert.Equal(new object[] { "Filler speed", 0.5, 0.5, 900.0, 100.5 }, Sample.Rows("ZA3", catalog, "SELECT [DESCRIPTION], [HYSTERESIS_NEG], [HYSTERESIS_POS], [LIMIT1_MAX], [LIMIT2_MIN] FROM dbo.[VARIABLE] WHERE [REFERENCE] = 'Line1_Speed'").Single());
         }
 
         [Fact]

@@ -2608,26 +2608,38 @@ namespace DRABEVAN.Wizard_Export_220.Model
                                             ", [DESCRIPTION] = @DESCRIPTION" +
                                             ", [DATATYPE] = " + Variable.Datatype.ToString() +
                                             ",[MEANING] = @MEANING" +
-                                            ",[RANGE_MIN] = " + Variable.RangeMin.ToString("F" + 0) +
-                                            ",[RANGE_MAX] = " + Variable.RangeMax.ToString("F" + 0) +
+                                            ",[RANGE_MIN] = @RANGE_MIN" +
+                                            ",[RANGE_MAX] = @RANGE_MAX" +
                                             ",[UNIT] = @UNIT" +
                                             ",[DECIMALS] = " + Variable.Decimals +
-                                            ",[HYSTERESIS_NEG] = " + Variable.HysteresisNeg.ToString("F" + 0) +
-                                            ",[HYSTERESIS_POS] = " + Variable.HysteresisPos.ToString("F" + 0) +
-                                            ",[LIMIT1_MIN] = " + Variable.Limit[0, 0].ToString("F" + 0) +
-                                            ",[LIMIT1_MAX] = " + Variable.Limit[0, 1].ToString("F" + 0) +
-                                            ",[LIMIT2_MIN] = " + Variable.Limit[1, 0].ToString("F" + 0) +
-                                            ",[LIMIT2_MAX] = " + Variable.Limit[1, 1].ToString("F" + 0) +
-                                            ",[LIMIT3_MIN] = " + Variable.Limit[2, 0].ToString("F" + 0) +
-                                            ",[LIMIT3_MAX] = " + Variable.Limit[2, 1].ToString("F" + 0) +
-                                            ",[LIMIT4_MIN] = " + Variable.Limit[3, 0].ToString("F" + 0) +
-                                            ",[LIMIT4_MAX] = " + Variable.Limit[3, 1].ToString("F" + 0) +
+                                            ",[HYSTERESIS_NEG] = @HYSTERESIS_NEG" +
+                                            ",[HYSTERESIS_POS] = @HYSTERESIS_POS" +
+                                            ",[LIMIT1_MIN] = @LIMIT1_MIN" +
+                                            ",[LIMIT1_MAX] = @LIMIT1_MAX" +
+                                            ",[LIMIT2_MIN] = @LIMIT2_MIN" +
+                                            ",[LIMIT2_MAX] = @LIMIT2_MAX" +
+                                            ",[LIMIT3_MIN] = @LIMIT3_MIN" +
+                                            ",[LIMIT3_MAX] = @LIMIT3_MAX" +
+                                            ",[LIMIT4_MIN] = @LIMIT4_MIN" +
+                                            ",[LIMIT4_MAX] = @LIMIT4_MAX" +
                                             " FROM dbo.[VARIABLE] " +
                                             "WHERE [IMPORT_TAG] = @IMPORT_TAG;");
                 command.Parameters.Add(createParameter("@REFERENCE", Variable.Reference.ToString()));
                 command.Parameters.Add(createParameter("@DESCRIPTION", Variable.Description.ToString()));
                 command.Parameters.Add(createParameter("@MEANING", Variable.FirstMeaning.ToString()));
                 command.Parameters.Add(createParameter("@UNIT", Variable.Unit));
+                command.Parameters.AddWithValue("@RANGE_MIN", Variable.RangeMin);
+                command.Parameters.AddWithValue("@RANGE_MAX", Variable.RangeMax);
+                command.Parameters.AddWithValue("@HYSTERESIS_NEG", Variable.HysteresisNeg);
+                command.Parameters.AddWithValue("@HYSTERESIS_POS", Variable.HysteresisPos);
+                command.Parameters.AddWithValue("@LIMIT1_MIN", Variable.Limit[0, 0]);
+                command.Parameters.AddWithValue("@LIMIT1_MAX", Variable.Limit[0, 1]);
+                command.Parameters.AddWithValue("@LIMIT2_MIN", Variable.Limit[1, 0]);
+                command.Parameters.AddWithValue("@LIMIT2_MAX", Variable.Limit[1, 1]);
+                command.Parameters.AddWithValue("@LIMIT3_MIN", Variable.Limit[2, 0]);
+                command.Parameters.AddWithValue("@LIMIT3_MAX", Variable.Limit[2, 1]);
+                command.Parameters.AddWithValue("@LIMIT4_MIN", Variable.Limit[3, 0]);
+                command.Parameters.AddWithValue("@LIMIT4_MAX", Variable.Limit[3, 1]);
                 command.Parameters.Add(createParameter("@IMPORT_TAG", Variable.Import_Tag));
 
                 result = executeNonQueryCommand(command);

@@ -555,6 +555,7 @@ namespace WorkspaceAddin
                                                         lsvitemVariable.Tag = varEntry;
                                                         lsvitemVariable.Checked = varEntry.IsSelected;
                                                         variableListViewItems.Add(lsvitemVariable);
+                                                        break;
                                                     }
                                                 }
                                             }

@@ -2671,11 +2671,23 @@ namespace DRABEVAN.Wizard_Export_300.Model
                     this.executeNonQueryCommand(command);
 
                     // Update Variable
-                    command = new SqlCommand("UPDATE dbo.[VARIABLE] SET [REFERENCE] = @REFERENCE, [DESCRIPTION] = @DESCRIPTION, [DATATYPE] = " + Variable.Datatype.ToString() + ",[MEANING] = @MEANING,[RANGE_MIN] = " + Variable.RangeMin.ToString(string.Format("{0}{1}", "F", 0)) + ",[RANGE_MAX] = " + Variable.RangeMax.ToString(string.Format("{0}{1}", "F", 0)) + ",[UNIT] = @UNIT,[DECIMALS] = " + Variable.Decimals + ",[HYSTERESIS_NEG] = " + Variable.HysteresisNeg.ToString(string.Format("{0}{1}", "F", 0)) + ",[HYSTERESIS_POS] = " + Variable.HysteresisPos.ToString(string.Format("{0}{1}", "F", 0)) + ",[LIMIT1_MIN] = " + Variable.Limit[0, 0].ToString(string.Format("{0}{1}", "F", 0)) + ",[LIMIT1_MAX] = " + Variable.Limit[0, 1].ToString(string.Format("{0}{1}", "F", 0)) + ",[LIMIT2_MIN] = " + Variable.Limit[1, 0].ToString(string.Format("{0}{1}", "F", 0)) + ",[LIMIT2_MAX] = " + Variable.Limit[1, 1].ToString(string.Format("{0}{1}", "F", 0)) + ",[LIMIT3_MIN] = " + Variable.Limit[2, 0].ToString(string.Format("{0}{1}", "F", 0)) + ",[LIMIT3_MAX] = " + Variable.Limit[2, 1].ToString(string.Format("{0}{1}", "F", 0)) + ",[LIMIT4_MIN] = " + Variable.Limit[3, 0].ToString(string.Format("{0}{1}", "F", 0)) + ",[LIMIT4_MAX] = " + Variable.Limit[3, 1].ToString(string.Format("{0}{1}", "F", 0)) + " FROM dbo.[VARIABLE] WHERE [IMPORT_TAG] = @IMPORT_TAG;");
+                    command = new SqlCommand("UPDATE dbo.[VARIABLE] SET [REFERENCE] = @REFERENCE, [DESCRIPTION] = @DESCRIPTION, [DATATYPE] = " + Variable.Datatype.ToString() + ",[MEANING] = @MEANING,[RANGE_MIN] = @RANGE_MIN,[RANGE_MAX] = @RANGE_MAX,[UNIT] = @UNIT,[DECIMALS] = " + Variable.Decimals + ",[HYSTERESIS_NEG] = @HYSTERESIS_NEG,[HYSTERESIS_POS] = @HYSTERESIS_POS,[LIMIT1_MIN] = @LIMIT1_MIN,[LIMIT1_MAX] = @LIMIT1_MAX,[LIMIT2_MIN] = @LIMIT2_MIN,[LIMIT2_MAX] = @LIMIT2_MAX,[LIMIT3_MIN] = @LIMIT3_MIN,[LIMIT3_MAX] = @LIMIT3_MAX,[LIMIT4_MIN] = @LIMIT4_MIN,[LIMIT4_MAX] = @LIMIT4_MAX FROM dbo.[VARIABLE] WHERE [IMPORT_TAG] = @IMPORT_TAG;");
                     command.Parameters.Add(this.getTextParameter("@REFERENCE", Variable.Reference.ToString()));
                     command.Parameters.Add(this.getTextParameter("@DESCRIPTION", Variable.Description.ToString()));
                     command.Parameters.Add(this.getTextParameter("@MEANING", Variable.FirstMeaning.ToString()));
                     command.Parameters.Add(this.getTextParameter("@UNIT", Variable.Unit));
+                    command.Parameters.AddWithValue("@RANGE_MIN", Variable.RangeMin);
+                    command.Parameters.AddWithValue("@RANGE_MAX", Variable.RangeMax);
+                    command.Parameters.AddWithValue("@HYSTERESIS_NEG", Variable.HysteresisNeg);
+                    command.Parameters.AddWithValue("@HYSTERESIS_POS", Variable.HysteresisPos);
+                    command.Parameters.AddWithValue("@LIMIT1_MIN", Variable.Limit[0, 0]);
+                    command.Parameters.AddWithValue("@LIMIT1_MAX", Variable.Limit[0, 1]);
+                    command.Parameters.AddWithValue("@LIMIT2_MIN", Variable.Limit[1, 0]);
+                    command.Parameters.AddWithValue("@LIMIT2_MAX", Variable.Limit[1, 1]);
+                    command.Parameters.AddWithValue("@LIMIT3_MIN", Variable.Limit[2, 0]);
+                    command.Parameters.AddWithValue("@LIMIT3_MAX", Variable.Limit[2, 1]);
+                    command.Parameters.AddWithValue("@LIMIT4_MIN", Variable.Limit[3, 0]);
+                    command.Parameters.AddWithValue("@LIMIT4_MAX", Variable.Limit[3, 1]);
                     command.Parameters.Add(this.getTextParameter("@IMPORT_TAG", Variable.Import_Tag));
 
                     int error = this.executeNonQueryCommand(command);
@@ -3400,7 +3412,7 @@ namespace DRABEVAN.Wizard_Export_300.Model
                     else
                     {
                         this.closeAndDispose(dr);
-                        return ErrorCode.GeneralError;
+                        return ErrorCode.WrongGlobalProject;
                     }
                 }
                 else if (dr.HasRows && CurrentGlobGUID.Equals(string.Empty))
