@@ -134,6 +134,21 @@ namespace WorkspaceAddin.Tests
         }
 
         [Fact]
+        public void TwoDeletedVariablesOfOneNameInTwoProjectsAreBothDeleted()
+        {
+            string catalog = Sample.Catalog("ZA2", "T220_SAME_NAME", 3);
+            List<string[]> renamed;
+            Func<string, string> sameName = xml => xml.Replace("\"Line2_Speed\"", "\"Line1_Batch\"");
+            Export(Sample.ChangedWorkspaceFile(sameName), catalog, false, out renamed, "Plant_A", "Plant_B");
+
+            // new PvIDs: the rows of both are left over in the catalog
+            Controller220 controller = Load(Sample.ChangedWorkspaceFile(xml => sameName(xml).Replace("Line1_Batch\" PvID=\"4\"", "Line1_Batch\" PvID=\"14\"").Replace("Line1_Batch\" PvID=\"1\"", "Line1_Batch\" PvID=\"11\"")),
+                catalog, false, out renamed, "Plant_A", "Plant_B");
+
+            Assert.Equal("Line1_Batch|Line1_Batch", Names(controller.GetMergedVariables().Values.Where(v => v.IsDeleted).Select(v => v.Reference)));
+        }
+
+        [Fact]
         public void ASankeyDiagramIsExportedWhenItsArchiveVariableIsInTheCatalog()
         {
             string catalog = Sample.Catalog("ZA2", "T220_SANKEY", 3);
@@ -211,10 +226,10 @@ namespace WorkspaceAddin.Tests
             return controller;
         }
 
-        /// <summary>Load data of Plant_A, "select all" on every selection page (a base archive takes its follow-up archives along) and Export; returns the log.</summary>
-        private static string[] Export(string workspaceFile, string catalog, bool onlyInsert, out List<string[]> renamed)
+        /// <summary>Load data of the projects (Plant_A if none given), "select all" on every selection page (a base archive takes its follow-up archives along) and Export; returns the log.</summary>
+        private static string[] Export(string workspaceFile, string catalog, bool onlyInsert, out List<string[]> renamed, params string[] projects)
         {
-            Controller220 controller = Load(workspaceFile, catalog, onlyInsert, out renamed, "Plant_A");
+            Controller220 controller = Load(workspaceFile, catalog, onlyInsert, out renamed, projects.Length > 0 ? projects : new[] { "Plant_A" });
             IEnumerable<Entry> entries = controller.GetMergedEquipments().Values.Cast<Entry>().Concat(controller.GetMergedEventClasses().Values)
                 .Concat(controller.GetMergedEventGroups().Values).Concat(controller.GetMergedUsers().Values).Concat(controller.GetMergedProjects().Values)
                 .Concat(controller.GetMergedVariables().Values);

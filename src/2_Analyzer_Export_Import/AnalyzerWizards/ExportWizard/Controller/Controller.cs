@@ -1845,7 +1845,7 @@ namespace DRABEVAN.Wizard_Export_220.Controller
                             entryDeleted.IsDeleted = true;
                             entryDeleted.IsSelected = isDBDataSelected == true ? true : false;
 
-                            parameterVariables.VariablesMerged.Add(entryDeleted.Reference, entryDeleted);
+                            parameterVariables.VariablesMerged.Add(entryDeleted.Import_Tag, entryDeleted);
                         }
                        
                     }
