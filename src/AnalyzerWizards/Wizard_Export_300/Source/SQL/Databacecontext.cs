@@ -192,19 +192,31 @@ namespace DRABEVAN.Wizard_Export_300.Model
                 // Delete VariableEquipment
                 SqlCommand command = new SqlCommand("DELETE FROM dbo.[VARIABLEEQUIPMENT] WHERE [EQUIPMENT_ID]= "
                                                     + Equipemnt.ID + ";");
-                this.executeNonQueryCommand(command);
+                if (this.executeNonQueryCommand(command) == -1)
+                {
+                    return false;
+                }
 
                 // Delete EquipmentShift
                 command = new SqlCommand("DELETE FROM dbo.[EQUIPMENTSHIFT] WHERE [EQUIPMENT_ID]= " + Equipemnt.ID + ";");
-                this.executeNonQueryCommand(command);
+                if (this.executeNonQueryCommand(command) == -1)
+                {
+                    return false;
+                }
 
                 // Delete ArchiveEquipment
                 command = new SqlCommand("DELETE FROM dbo.[ARCHIVEQUIPMENT] WHERE [EQUIPMENT_ID] = " + Equipemnt.ID + ";");
-                this.executeNonQueryCommand(command);
+                if (this.executeNonQueryCommand(command) == -1)
+                {
+                    return false;
+                }
 
                 // Delete Equipment
                 command = new SqlCommand("DELETE FROM dbo.[EQUIPMENT] WHERE [ID]= " + Equipemnt.ID + ";");
-                this.executeNonQueryCommand(command);
+                if (this.executeNonQueryCommand(command) == -1)
+                {
+                    return false;
+                }
 
                 return true;
             }
@@ -3698,12 +3710,12 @@ namespace DRABEVAN.Wizard_Export_300.Model
                         ve.Reference = dr["REFERENCE"].ToString();
                         ve.Visualname = dr["VISUALNAME"].ToString();
                         ve.Description = dr["DESCRIPTION"].ToString();
-                        ve.Datatype = (short)(dr["DATATYPE"] == DBNull.Value ? 0 : dr["DATATYPE"]);
+                        ve.Datatype = (short)(dr["DATATYPE"] == DBNull.Value ? (short)0 : dr["DATATYPE"]);
                         ve.FirstMeaning = dr["MEANING"].ToString();
                         ve.RangeMin = dr["RANGE_MIN"] == DBNull.Value ? 0 : (double)dr["RANGE_MIN"];
                         ve.RangeMax = dr["RANGE_MAX"] == DBNull.Value ? 0 : (double)dr["RANGE_MAX"];
                         ve.Unit = dr["UNIT"] == DBNull.Value ? string.Empty : dr["UNIT"].ToString();
-                        ve.Decimals = (short)(dr["DECIMALS"] == DBNull.Value || dr["DECIMALS"] == null ? 0 : dr["DECIMALS"]);
+                        ve.Decimals = (short)(dr["DECIMALS"] == DBNull.Value || dr["DECIMALS"] == null ? (short)0 : dr["DECIMALS"]);
                         ve.HysteresisNeg = dr["HYSTERESIS_NEG"] == DBNull.Value ? 0 : (double)dr["HYSTERESIS_NEG"];
                         ve.HysteresisPos = dr["HYSTERESIS_POS"] == DBNull.Value ? 0 : (double)dr["HYSTERESIS_POS"];
                         ve.Limit[0, 1] = dr["LIMIT1_MAX"] == DBNull.Value ? 0 : (double)dr["LIMIT1_MAX"];
