@@ -233,7 +233,7 @@ namespace WorkspaceAddin
                                 tmpVariableDelete.IsDeleted = true;
                                 tmpVariableDelete.IsSelected = isDBDataSelected;
 
-                                tmpVariables.VariablesMerged.Add(tmpVariableDelete.Reference, tmpVariableDelete);
+                                tmpVariables.VariablesMerged.Add(tmpVariableDelete.Import_Tag, tmpVariableDelete);
                             }
                         }
 

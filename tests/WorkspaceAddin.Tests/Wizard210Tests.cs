@@ -96,6 +96,23 @@ namespace WorkspaceAddin.Tests
         }
 
         [Fact]
+        public void TwoDeletedVariablesOfOneNameInTwoProjectsAreBothDeleted()
+        {
+            string catalog = Sample.Catalog("ZA2", "W210_TEST_SAME_NAME", 2);
+            Func<string, string> sameName = xml => xml.Replace("\"Line2_Speed\"", "\"Line1_Batch\"");
+            object manager = Manager(new zenOn.Workspace(Sample.ChangedWorkspaceFile(sameName)));
+            Load(manager, catalog, false);
+            SelectAll(manager);
+            Export(manager, false);
+
+            // new PvIDs: the rows of both are left over in the catalog
+            manager = Manager(new zenOn.Workspace(Sample.ChangedWorkspaceFile(xml => sameName(xml).Replace("Line1_Batch\" PvID=\"4\"", "Line1_Batch\" PvID=\"14\"").Replace("Line1_Batch\" PvID=\"1\"", "Line1_Batch\" PvID=\"11\""))));
+            Load(manager, catalog, false);
+
+            Assert.Equal(new[] { "Line1_Batch", "Line1_Batch" }, ((IDictionary)Call(manager, "GetMergedVariables")).Values.Cast<Wizard_Analyzer_Export.Entry>().Where(v => v.IsDeleted).Select(v => v.Reference));
+        }
+
+        [Fact]
         public void TheSelectionPagesCascadeAndFilterAsTheyAreChecked()
         {
             string catalog = Sample.Catalog("ZA2", "W210_TEST_PAGES", 2);
