@@ -34,6 +34,7 @@ namespace WorkspaceAddin
                         }
                     }
 
+                    closeAndDispose(reader);
                     //Reads all waterfall configurations of a analyzer variable and adds it to its waterfall list
                     reader = selectDataSet("SELECT *FROM dbo.[WATERFALL] WHERE dbo.[WATERFALL].VARIABLE_ID = " + variable.ID.ToString() + ";");
                     if (reader != null)
@@ -277,6 +278,7 @@ namespace WorkspaceAddin
                         addedVariable.Read();
                         variableDB_ID = (int)addedVariable["ID"];
                     }
+                    closeAndDispose(addedVariable);
 
                     //if meanings list contains meanings
                     //then insert them into VARIABLEMEANING table with the variable's import tag
@@ -513,6 +515,7 @@ namespace WorkspaceAddin
                         //Project does not exist
                         return -2;
                     }
+                    closeAndDispose(reader);
                     //For now the import tag and the guid from waterfallequipmentproperty has the same GUID value
                     reader = selectDataSet("SELECT *FROM dbo.[EQUIPMENT] WHERE [REFERENCE] = '" + ShiftEntry.PfsGrEqGuid.ToString() + "';");
                     if (reader.HasRows)
@@ -525,6 +528,7 @@ namespace WorkspaceAddin
                         //Equipment does not exist
                         return -3;
                     }
+                    closeAndDispose(reader);
                     reader = selectDataSet("SELECT *FROM dbo.[EQUIPMENTSHIFT] WHERE dbo.[EQUIPMENTSHIFT].PROJECT_ID =" + ShiftEntry.Project_ID +
                         " AND dbo.[EQUIPMENTSHIFT].EQUIPMENT_ID =" + ShiftEntry.Equipment_ID +
                         " AND dbo.[EQUIPMENTSHIFT].SHIFT ='" + (ShiftEntry.Shift + "").Replace("'", "''") + "';");
@@ -533,6 +537,7 @@ namespace WorkspaceAddin
                         //Entry already exists
                         return -4;
                     }
+                    closeAndDispose(reader);
                     //Build SQL command with parameters which will be inserted to zenon equipment shift table
                     SqlCommand sqlcmd = new SqlCommand("INSERT INTO dbo.[EQUIPMENTSHIFT]([PROJECT_ID],[EQUIPMENT_ID],[SHIFT],[IMPORT_TAG])" +
                         "VALUES (@PROJECT_ID,@EQUIPMENT_ID,@SHIFT,@IMPORT_TAG);");
