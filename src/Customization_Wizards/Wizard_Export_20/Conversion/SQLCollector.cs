@@ -413,14 +413,14 @@ namespace DRABEVAN.Wizard_Export_220.Model
                         variable.Reference = reader["REFERENCE"].ToString();
                         variable.Visualname = reader["VISUALNAME"].ToString();
                         variable.Description = reader["DESCRIPTION"].ToString();
-                        variable.Datatype = (short)(reader["DATATYPE"] == DBNull.Value ? 0 : reader["DATATYPE"]);
+                        variable.Datatype = reader["DATATYPE"] == DBNull.Value ? (short)0 : (short)reader["DATATYPE"];
                         variable.FirstMeaning = reader["MEANING"].ToString();
                         variable.RangeMin = reader["RANGE_MIN"]
                             == DBNull.Value ? 0 : (double)reader["RANGE_MIN"];
                         variable.RangeMax = reader["RANGE_MAX"]
                             == DBNull.Value ? 0 : (double)reader["RANGE_MAX"];
                         variable.Unit = reader["UNIT"] == DBNull.Value ? "" : reader["UNIT"].ToString();
-                        variable.Decimals = (short)(reader["DECIMALS"] == DBNull.Value || reader["DECIMALS"] == null ? 0 : reader["DECIMALS"]);
+                        variable.Decimals = reader["DECIMALS"] == DBNull.Value || reader["DECIMALS"] == null ? (short)0 : (short)reader["DECIMALS"];
                         variable.HysteresisNeg = reader["HYSTERESIS_NEG"]
                             == DBNull.Value ? 0 : (double)reader["HYSTERESIS_NEG"];
                         variable.HysteresisPos = reader["HYSTERESIS_POS"]
@@ -2914,6 +2914,11 @@ namespace DRABEVAN.Wizard_Export_220.Model
                 {
                     pMessage.Add(" Error Update: Sankey diagram '" + pSankey.Visualname + "'");
                     return false;
+                }
+
+                if (!valitdateSankeyVariables(ref pSankey))
+                {
+                    throw new Exception("Sankey variables could not be validated!");
                 }
 
                 DeleteAllSankeyVariableFromSankeyDiagramID(pSankey.ID);
