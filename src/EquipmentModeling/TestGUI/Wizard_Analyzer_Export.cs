@@ -482,6 +482,7 @@ namespace WorkspaceAddin
             catch (Exception ex)
             {
                 System.Diagnostics.Debug.Print("ERROR btnLoadData_Click: " + ex.Message + " " + ex.Source);
+                MessageBox.Show("ERROR: Loading data from the database has failed: " + ex.Message, "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
             {
