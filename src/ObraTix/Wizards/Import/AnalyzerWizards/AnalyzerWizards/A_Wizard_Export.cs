@@ -453,7 +453,7 @@ namespace WorkspaceAddin
                 selectedProject.IsSelected = e.Item.Checked;
                 if (e.Item.Checked)
                 {
-                    lstcheckedProjects.Add(new Guid(selectedProject.Import_Tag));
+                    if (!lstcheckedProjects.Contains(new Guid(selectedProject.Import_Tag))) lstcheckedProjects.Add(new Guid(selectedProject.Import_Tag));
                 }
                 else
                 {
@@ -1287,6 +1287,7 @@ namespace WorkspaceAddin
             {
                 Debug.Print("ERROR Form LoadData: " + ex.Message + " " + ex.Source);
                 this.enabledControl(false);
+                throw;
             }
         }
         public delegate void InvokeDeleagelblLoadInformation(string text);
