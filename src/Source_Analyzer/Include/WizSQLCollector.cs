@@ -26,6 +26,7 @@ namespace WorkspaceAddin
                     SqlDataR = selectDataSet("SELECT * FROM dbo.[EXPORT_HISTORY]");
                     if (SqlDataR.HasRows && !(CurrentGlobGUID.Equals(string.Empty)))
                     {
+                        closeAndDispose(SqlDataR);
                         SqlDataR = selectDataSet("SELECT [GLOBAL_PROJECT] FROM dbo.[EXPORT_HISTORY] WHERE [GLOBAL_PROJECT] = '" + EscapeSqlLiteral(CurrentGlobGUID.ToString()) + "';");
                         if (SqlDataR.HasRows) {
                             closeAndDispose(SqlDataR);
@@ -518,6 +519,7 @@ namespace WorkspaceAddin
                         SqlDataR.Read();
                         VariableID = (int)SqlDataR["ID"];
                     }
+                    closeAndDispose(SqlDataR);
                     SqlDataR = selectDataSet("SELECT *FROM dbo.[EQUIPMENT] WHERE [REFERENCE] = '" + EscapeSqlLiteral(EquipmentGuid.ToString()) + "';");
                     if (SqlDataR.HasRows)
                     {
@@ -581,6 +583,7 @@ namespace WorkspaceAddin
                         SqlDataR.Read();
                         ArchiveID = (int)SqlDataR["ID"];
                     }
+                    closeAndDispose(SqlDataR);
                     SqlDataR = selectDataSet("SELECT *FROM dbo.[EQUIPMENT] WHERE [REFERENCE] = '" + EscapeSqlLiteral(EquipmentGuid.ToString()) + "';");
                     if (SqlDataR.HasRows)
                     {
@@ -614,6 +617,7 @@ namespace WorkspaceAddin
                     {
                         SqlDataR.Read();
                         VariableID = (int)SqlDataR["ID"];
+                        closeAndDispose(SqlDataR);
                         SqlDataR = selectDataSet("SELECT [EQUIPMENT_ID] FROM dbo.[VARIABLEEQUIPMENT] WHERE [VARIABLE_ID] = '" + VariableID + "';");
                         while (SqlDataR.Read())
                         {
@@ -648,6 +652,7 @@ namespace WorkspaceAddin
                     {
                         SqlDataR.Read();
                         ArchiveId = (int)SqlDataR["ID"];
+                        closeAndDispose(SqlDataR);
                         SqlDataR = selectDataSet("SELECT [EQUIPMENT_ID] FROM dbo.[ARCHIVEQUIPMENT] WHERE [ARCHIV_ID] = '" + ArchiveId + "';");
                         while (SqlDataR.Read())
                         {
@@ -684,6 +689,7 @@ namespace WorkspaceAddin
                         ArchiveVariable.Variable_ID = (int)SqlDataR["ID"];
                     }
                     else ErrorCode = 1;//Variable ID ERROR
+                    if (SqlDataR != null) closeAndDispose(SqlDataR);
 
                     SqlDataR = selectDataSet("SELECT *FROM dbo.[ARCHIV] WHERE [IMPORT_TAG] = '" + EscapeSqlLiteral(ArchiveImportTag) + "';");
                     if (SqlDataR != null && SqlDataR.HasRows)
