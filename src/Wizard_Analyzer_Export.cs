@@ -303,13 +303,14 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    loadEquipmentsFromDB();
-                    loadEventClassesFromDB();
-                    loadEventGroupsFromDB();
-                    loadUsersFromDB();
+                    bool r = true;
+                    r &= loadEquipmentsFromDB();
+                    r &= loadEventClassesFromDB();
+                    r &= loadEventGroupsFromDB();
+                    r &= loadUsersFromDB();
                     loadProjectsFromDB();
 
-                    return true;
+                    return r;
                 }
                 catch (Exception ex)
                 {
