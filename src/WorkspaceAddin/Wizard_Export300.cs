@@ -348,7 +348,7 @@ namespace WorkspaceAddin
             txtProjectServer.Enabled = false;
             txtProjectStandby.Enabled = false;
 
-            int currentIndex = tabMenu.SelectedIndex;
+            int currentIndex = e.TabPageIndex;
             int lastIndex = tabMenu.TabPages.Count - 1;
 
             if (currentIndex == 0)
@@ -1521,6 +1521,7 @@ namespace WorkspaceAddin
             {
                 ErrorMessage.GetDebugPrintErrorMessage(ex);
                 enabledControl(false);
+                throw;
             }
         }
 
