@@ -526,6 +526,8 @@ namespace WorkspaceAddin
                             userEntryMerged.Name = userEntryWorkspace.Name;
                             userEntryMerged.Reference = userEntryWorkspace.Reference;
                             userEntryMerged.Visualname = userEntryWorkspace.Reference;
+                            userEntryMerged.Roles = userEntryWorkspace.Roles;
+                            userEntryMerged.Rights = userEntryWorkspace.Rights;
                             userEntryMerged.Description = userEntryWorkspace.Description;
                             userEntryMerged.Import_Tag = userEntryWorkspace.Import_Tag;
                             userEntryMerged.IsSelected = false;
@@ -650,6 +652,8 @@ namespace WorkspaceAddin
                                 projectEntryMerged.Server = projectEntryDB.Server;
                                 projectEntryMerged.Standby = projectEntryDB.Standby;
                             }
+
+                            isRef = isRef & (projectEntryWorkspace.Description == projectEntryDB.Description);
 
                             if(projectEntryWorkspace.EquipmentShiftCollection.Count != projectEntryDB.EquipmentShiftCollection.Count)
                                 isRef = false;
