@@ -160,6 +160,19 @@ namespace WorkspaceAddin.Tests
         }
 
         [Fact]
+        public void TwoDeletedVariablesOfOneNameInTwoProjectsAreBothDeleted()
+        {
+            string catalog = Sample.Catalog("ZA3", "T300_SameName", 4);
+            Func<string, string> sameName = xml => xml.Replace("\"Line2_Speed\"", "\"Line1_Batch\"");
+            Export(SelectAll(Load(new zenOn.Workspace(Sample.ChangedWorkspaceFile(sameName)), catalog, true)), true, false);
+
+            // new PvIDs: the rows of both are left over in the catalog
+            Controller controller = Load(new zenOn.Workspace(Sample.ChangedWorkspaceFile(xml => sameName(xml).Replace("Line1_Batch\" PvID=\"4\"", "Line1_Batch\" PvID=\"14\"").Replace("Line1_Batch\" PvID=\"1\"", "Line1_Batch\" PvID=\"11\""))), catalog, false);
+
+            Assert.Equal(new[] { "Line1_Batch", "Line1_Batch" }, controller.GetMergedVariables().Values.Where(v => v.IsDeleted).Select(v => v.Reference));
+        }
+
+        [Fact]
         public void SelectionPagesCascadeFilterAndSort()
         {
             string catalog = Sample.Catalog("ZA3", "T300_Pages", 4);

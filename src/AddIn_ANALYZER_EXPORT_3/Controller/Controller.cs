@@ -3247,7 +3247,7 @@ namespace DRABEVAN.Wizard_Export_300.Controller
                             VariableEntry tempVariableEntry = kvpEntry.Value;
                             tempVariableEntry.IsDeleted = true;
                             tempVariableEntry.IsSelected = true;
-                            oParameter.VariablesMerged.Add(tempVariableEntry.Reference, tempVariableEntry);
+                            oParameter.VariablesMerged.Add(tempVariableEntry.Import_Tag, tempVariableEntry);
                         }
                     }
 
