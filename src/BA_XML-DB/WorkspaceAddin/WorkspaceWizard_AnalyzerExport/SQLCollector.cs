@@ -671,18 +671,30 @@ namespace WorkspaceAddin
                 {
                     SqlCommand sqlcmd = new SqlCommand("DELETE FROM dbo.[VARIABLEEQUIPMENT] WHERE [EQUIPMENT_ID]= " + Equipemnt.ID + ";");
 
-                    executeNonQueryCommand(sqlcmd);
+                    if (executeNonQueryCommand(sqlcmd) == -1)
+                    {
+                        return false;
+                    }
 
                     sqlcmd = new SqlCommand("DELETE FROM dbo.[EQUIPMENTSHIFT] WHERE [EQUIPMENT_ID]= " + Equipemnt.ID + ";");
 
-                    executeNonQueryCommand(sqlcmd);
+                    if (executeNonQueryCommand(sqlcmd) == -1)
+                    {
+                        return false;
+                    }
 
                     sqlcmd = new SqlCommand("DELETE FROM dbo.[ARCHIVEQUIPMENT] WHERE [EQUIPMENT_ID] = " + Equipemnt.ID + ";");
-                    executeNonQueryCommand(sqlcmd);
+                    if (executeNonQueryCommand(sqlcmd) == -1)
+                    {
+                        return false;
+                    }
 
                     sqlcmd = new SqlCommand("DELETE FROM dbo.[EQUIPMENT] WHERE [ID]= " + Equipemnt.ID + ";");
 
-                    executeNonQueryCommand(sqlcmd);
+                    if (executeNonQueryCommand(sqlcmd) == -1)
+                    {
+                        return false;
+                    }
                     return true;
                 }
                 catch (Exception e)

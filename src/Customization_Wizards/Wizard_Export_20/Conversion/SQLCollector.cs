@@ -2162,20 +2162,32 @@ namespace DRABEVAN.Wizard_Export_220.Model
             {
                 //delete linked variable from equipment
                 SqlCommand command = new SqlCommand("DELETE FROM dbo.[VARIABLEEQUIPMENT] WHERE [EQUIPMENT_ID]= " + Equipemnt.ID + ";");
-                executeNonQueryCommand(command);
+                if (executeNonQueryCommand(command) == -1)
+                {
+                    return false;
+                }
 
 
                 //delete Shifts of groups with this equipment.
                 command = new SqlCommand("DELETE FROM dbo.[EQUIPMENTSHIFT] WHERE [EQUIPMENT_ID]= " + Equipemnt.ID + ";");
-                executeNonQueryCommand(command);
+                if (executeNonQueryCommand(command) == -1)
+                {
+                    return false;
+                }
 
                 //delete linked archive from equipment
                 command = new SqlCommand("DELETE FROM dbo.[ARCHIVEQUIPMENT] WHERE [EQUIPMENT_ID] = " + Equipemnt.ID + ";");
-                executeNonQueryCommand(command);
+                if (executeNonQueryCommand(command) == -1)
+                {
+                    return false;
+                }
 
                 //delete group.
                 command = new SqlCommand("DELETE FROM dbo.[EQUIPMENT] WHERE [ID]= " + Equipemnt.ID + ";");
-                executeNonQueryCommand(command);
+                if (executeNonQueryCommand(command) == -1)
+                {
+                    return false;
+                }
 
                 return true;
             }
