@@ -2979,6 +2979,11 @@ namespace DRABEVAN.Wizard_Export_300.Model
                     return false;
                 }
 
+                if (!this.valitdateSankeyVariables(ref pSankey))
+                {
+                    throw new Exception("Sankey variables could not be validated!");
+                }
+
                 // Delete SankeyDiagram variables
                 this.DeleteAllSankeyVariableFromSankeyDiagramID(pSankey.ID);
 
