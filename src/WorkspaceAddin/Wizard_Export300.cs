@@ -1101,7 +1101,7 @@ namespace WorkspaceAddin
 
                 if (e.Item.Checked)
                 {
-                    lstcheckedProjects.Add(new Guid(tmp.Import_Tag));
+                    if (!lstcheckedProjects.Contains(new Guid(tmp.Import_Tag))) lstcheckedProjects.Add(new Guid(tmp.Import_Tag));
                 }
                 else
                 {

@@ -619,7 +619,7 @@ namespace WorkspaceAddin
                 // Fill the list of selected projects which export to the archiv selection dialog
                 if (e.Item.Checked)
                 {
-                    lstcheckedProjects.Add(new System.Guid(projectEntry.Import_Tag));
+                    if (!lstcheckedProjects.Contains(new System.Guid(projectEntry.Import_Tag))) lstcheckedProjects.Add(new System.Guid(projectEntry.Import_Tag));
                 }
                 else
                 {
