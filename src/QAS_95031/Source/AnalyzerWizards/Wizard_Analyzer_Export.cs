@@ -272,6 +272,7 @@ namespace WorkspaceAddin
             {
                 Debug.Print("ERROR Form LoadData: " + Ex.Message + " " + Ex.Source);
                 enabledControl(false);
+                throw;
             }
         }
 
