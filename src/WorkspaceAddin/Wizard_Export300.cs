@@ -1390,6 +1390,7 @@ namespace WorkspaceAddin
             catch (Exception ex)
             {
                 ErrorMessage.GetDebugPrintErrorMessage(ex);
+                MessageBox.Show("ERROR: Loading data from the database has failed: " + ex.Message, "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
             {

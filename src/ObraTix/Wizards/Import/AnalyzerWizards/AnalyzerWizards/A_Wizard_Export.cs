@@ -340,6 +340,7 @@ namespace WorkspaceAddin
             catch (Exception ex)
             {
                 Debug.Print("ERROR btnLoadData_Click: " + ex.Message + " " + ex.Source);
+                MessageBox.Show("ERROR: Loading data from the database has failed: " + ex.Message, "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
             {
