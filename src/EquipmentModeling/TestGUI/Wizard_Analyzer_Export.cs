@@ -512,7 +512,7 @@ namespace WorkspaceAddin
             txtProjectStandby.Enabled = false;
 
 
-            int selectedTab = tabMenu.SelectedIndex;
+            int selectedTab = e.TabPageIndex;
             int lastTab = tabMenu.TabPages.Count - 1;
 
             if (selectedTab == 0)

@@ -367,7 +367,7 @@ namespace WorkspaceAddin
             txtProjectServer.Enabled = false;
             txtProjectStandby.Enabled = false;
 
-            int selectindex = tabMenu.SelectedIndex;
+            int selectindex = e.TabPageIndex;
             int maxIndex = tabMenu.TabPages.Count - 1;
 
             if (selectindex == 0)
