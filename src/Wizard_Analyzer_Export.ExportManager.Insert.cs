@@ -24,7 +24,7 @@ namespace WorkspaceAddin
                 bool errorOccured;
                 try
                 {
-                    Parameter_Equipments parameterEquipment = (Parameter_Equipments)parametersWizard[1];
+                    Parameter_Equipments parameterEquipment = (Parameter_Equipments)parametersWizard[(int)WizardExportParameter.Equipments];
                     List<string> toRemoveEquipments = new List<string>();
                     LsbFinish.Items.Add("   Insert equipments into the Database...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
@@ -138,7 +138,7 @@ namespace WorkspaceAddin
                 bool errorOccured;
                 try
                 {
-                    Parameter_EventClasses parameterEventClass = (Parameter_EventClasses)parametersWizard[2];
+                    Parameter_EventClasses parameterEventClass = (Parameter_EventClasses)parametersWizard[(int)WizardExportParameter.EventClasses];
                     List<string> toRemoveEventClass = new List<string>();
                     LsbFinish.Items.Add("   Insert event classes into the Database...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
@@ -191,7 +191,7 @@ namespace WorkspaceAddin
                 {
                     LsbFinish.Items.Add("   Insert event groups into the Database...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
-                    Parameter_EventGroups parameterEventGroup = (Parameter_EventGroups)parametersWizard[3];
+                    Parameter_EventGroups parameterEventGroup = (Parameter_EventGroups)parametersWizard[(int)WizardExportParameter.EventGroups];
                     List<string> toRemoveEventGroup = new List<string>();
                     foreach (KeyValuePair<string, EventGroupEntry> kvp in parameterEventGroup.EventGroupsMerged)
                     {
@@ -242,7 +242,7 @@ namespace WorkspaceAddin
                 {
                     LsbFinish.Items.Add("   Insert users into the Database...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
-                    Parameter_Users parameterUser = (Parameter_Users)parametersWizard[4];
+                    Parameter_Users parameterUser = (Parameter_Users)parametersWizard[(int)WizardExportParameter.Users];
                     List<string> toRemoveUser = new List<string>();
                     foreach (KeyValuePair<string, UserEntry> kvp in parameterUser.UsersMerged)
                     {
@@ -293,7 +293,7 @@ namespace WorkspaceAddin
                 {
                     LsbFinish.Items.Add("   Insert projects into the Database...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
-                    Parameter_Projects parameterProject = (Parameter_Projects)parametersWizard[5];
+                    Parameter_Projects parameterProject = (Parameter_Projects)parametersWizard[(int)WizardExportParameter.Projects];
                     List<string> toRemoveProject = new List<string>();
                     foreach (KeyValuePair<string, ProjectEntry> kvp in parameterProject.ProjectsMerged)
                     {
@@ -367,7 +367,7 @@ namespace WorkspaceAddin
                 {
                     LsbFinish.Items.Add("   Insert variables into the Database...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
-                    Parameter_Variables parameterVariable = (Parameter_Variables)parametersWizard[7];
+                    Parameter_Variables parameterVariable = (Parameter_Variables)parametersWizard[(int)WizardExportParameter.Variables];
                     List<string> toRemoveVariables = new List<string>();
                     foreach (KeyValuePair<string, VariableEntry> kvp in parameterVariable.VariablesMerged)
                     {
@@ -463,8 +463,8 @@ namespace WorkspaceAddin
                 {
                     LsbFinish.Items.Add("   Insert historian into the Database...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
-                    Parameter_Archives parameterArchive = (Parameter_Archives)parametersWizard[6];
-                    Parameter_Projects parameterProjects = (Parameter_Projects)parametersWizard[5];
+                    Parameter_Archives parameterArchive = (Parameter_Archives)parametersWizard[(int)WizardExportParameter.Archives];
+                    Parameter_Projects parameterProjects = (Parameter_Projects)parametersWizard[(int)WizardExportParameter.Projects];
                     Dictionary<string, ProjectEntry> PorjectsToCompare = (from a in parameterProjects.ProjectsMerged where a.Value.IsSelected select a).ToDictionary(k => k.Key, v => v.Value);
 
                     List<string> toRemoveArchive = new List<string>();
@@ -631,7 +631,7 @@ namespace WorkspaceAddin
                 {
                     LsbFinish.Items.Add("   Update equipments...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
-                    Parameter_Equipments parameterEquipment = (Parameter_Equipments)parametersWizard[1];
+                    Parameter_Equipments parameterEquipment = (Parameter_Equipments)parametersWizard[(int)WizardExportParameter.Equipments];
                     List<string> toRemoveEquipments = new List<string>();
                     foreach (KeyValuePair<string, EquipmentEntry> kvp in parameterEquipment.EquipmentsMerged)
                     {
@@ -679,7 +679,7 @@ namespace WorkspaceAddin
                 {
                     LsbFinish.Items.Add("    Update event classes...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
-                    Parameter_EventClasses parameterEventClass = (Parameter_EventClasses)parametersWizard[2];
+                    Parameter_EventClasses parameterEventClass = (Parameter_EventClasses)parametersWizard[(int)WizardExportParameter.EventClasses];
                     List<string> toRemoveEventClass = new List<string>();
                     foreach (KeyValuePair<string, EventClassEntry> kvp in parameterEventClass.EventClassesMerged)
                     {
@@ -727,7 +727,7 @@ namespace WorkspaceAddin
                 {
                     LsbFinish.Items.Add("   Update event groups...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
-                    Parameter_EventGroups parameterEventGroup = (Parameter_EventGroups)parametersWizard[3];
+                    Parameter_EventGroups parameterEventGroup = (Parameter_EventGroups)parametersWizard[(int)WizardExportParameter.EventGroups];
                     List<string> toRemoveEventGroup = new List<string>();
                     foreach (KeyValuePair<string, EventGroupEntry> kvp in parameterEventGroup.EventGroupsMerged)
                     {

@@ -22,7 +22,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_Projects param_Projects = (Parameter_Projects)parametersWizard[5];
+                    Parameter_Projects param_Projects = (Parameter_Projects)parametersWizard[(int)WizardExportParameter.Projects];
 
                     param_Projects.ProjectsDB.Clear();
                     param_Projects.ProjectsDB = sqlCollector.GetProjectEntries();
@@ -39,7 +39,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_Archives param_Archives = (Parameter_Archives)parametersWizard[6];
+                    Parameter_Archives param_Archives = (Parameter_Archives)parametersWizard[(int)WizardExportParameter.Archives];
 
                     param_Archives.ArchivesDB.Clear();
                     param_Archives.ArchivesDB = sqlCollector.GetArchiveEntries();
@@ -56,7 +56,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_Variables param_Variables = (Parameter_Variables)parametersWizard[7];
+                    Parameter_Variables param_Variables = (Parameter_Variables)parametersWizard[(int)WizardExportParameter.Variables];
 
                     param_Variables.VariablesDB.Clear();
                     param_Variables.VariablesDB = sqlCollector.GetVariableEntries();
@@ -77,7 +77,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_EventClasses param_EventClasses = (Parameter_EventClasses)parametersWizard[2];
+                    Parameter_EventClasses param_EventClasses = (Parameter_EventClasses)parametersWizard[(int)WizardExportParameter.EventClasses];
 
                     param_EventClasses.EventClassesWorkspace.Clear();
                     param_EventClasses.EventClassesWorkspace = workspaceCollector.GetEventClassEntries();
@@ -94,7 +94,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_EventGroups param_EventGroups = (Parameter_EventGroups)parametersWizard[3];
+                    Parameter_EventGroups param_EventGroups = (Parameter_EventGroups)parametersWizard[(int)WizardExportParameter.EventGroups];
 
                     param_EventGroups.EventGroupsWorkspace.Clear();
                     param_EventGroups.EventGroupsWorkspace = workspaceCollector.GetEventGroupEntries();
@@ -111,7 +111,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_Users param_Users = (Parameter_Users)parametersWizard[4];
+                    Parameter_Users param_Users = (Parameter_Users)parametersWizard[(int)WizardExportParameter.Users];
 
                     param_Users.UsersWorkspace.Clear();
                     param_Users.UsersWorkspace = workspaceCollector.GetUserEntries();
@@ -128,7 +128,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_Equipments param_Equipments = (Parameter_Equipments)parametersWizard[1];
+                    Parameter_Equipments param_Equipments = (Parameter_Equipments)parametersWizard[(int)WizardExportParameter.Equipments];
 
                     param_Equipments.EquipmentsWorkspace.Clear();
                     param_Equipments.EquipmentsWorkspace = workspaceCollector.GetEquipmentEntries();
@@ -146,7 +146,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_Projects param_Projects = (Parameter_Projects)parametersWizard[5];
+                    Parameter_Projects param_Projects = (Parameter_Projects)parametersWizard[(int)WizardExportParameter.Projects];
                     
                     param_Projects.ProjectsWorkspace.Clear();
                     param_Projects.ProjectsWorkspace = workspaceCollector.GetProjectEntries();
@@ -163,7 +163,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_Variables param_Variables = (Parameter_Variables)parametersWizard[7];
+                    Parameter_Variables param_Variables = (Parameter_Variables)parametersWizard[(int)WizardExportParameter.Variables];
                     
                     param_Variables.VariablesWorkspace.Clear();
                     param_Variables.VariablesWorkspace = workspaceCollector.GetVariableEntries();
@@ -180,7 +180,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_Archives param_Archives = (Parameter_Archives)parametersWizard[6];
+                    Parameter_Archives param_Archives = (Parameter_Archives)parametersWizard[(int)WizardExportParameter.Archives];
 
                     param_Archives.ArchivesWorkspace.Clear();
                     param_Archives.ArchivesWorkspace = workspaceCollector.GetArchiveEntries();
@@ -201,7 +201,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_Equipments param_Equipments = (Parameter_Equipments)parametersWizard[1];
+                    Parameter_Equipments param_Equipments = (Parameter_Equipments)parametersWizard[(int)WizardExportParameter.Equipments];
                     param_Equipments.EquipmentsMerged.Clear();
 
                     foreach (KeyValuePair<string, EquipmentEntry> maschineWorkspace_kv in param_Equipments.EquipmentsWorkspace)
@@ -304,7 +304,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_EventClasses param_EventClasses = (Parameter_EventClasses)parametersWizard[2];
+                    Parameter_EventClasses param_EventClasses = (Parameter_EventClasses)parametersWizard[(int)WizardExportParameter.EventClasses];
                     param_EventClasses.EventClassesMerged.Clear();
 
                     foreach (KeyValuePair<string, EventClassEntry> eventClassesKeyValue_Workspacae in param_EventClasses.EventClassesWorkspace)
@@ -409,7 +409,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_EventGroups param_EventGroups = (Parameter_EventGroups)parametersWizard[3];
+                    Parameter_EventGroups param_EventGroups = (Parameter_EventGroups)parametersWizard[(int)WizardExportParameter.EventGroups];
                     param_EventGroups.EventGroupsMerged.Clear();
 
                     foreach (KeyValuePair<string, EventGroupEntry> eventGroupKeyValue_Workspacae in param_EventGroups.EventGroupsWorkspace)
@@ -511,7 +511,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_Users param_Users = (Parameter_Users)parametersWizard[4];
+                    Parameter_Users param_Users = (Parameter_Users)parametersWizard[(int)WizardExportParameter.Users];
                     param_Users.UsersMerged.Clear();
 
 
@@ -603,7 +603,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_Projects param_Projects = (Parameter_Projects)parametersWizard[5];
+                    Parameter_Projects param_Projects = (Parameter_Projects)parametersWizard[(int)WizardExportParameter.Projects];
                     param_Projects.ProjectsMerged.Clear();
 
                     foreach (KeyValuePair<string, ProjectEntry> projectKeyValue_Workspace in param_Projects.ProjectsWorkspace)

@@ -18,7 +18,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_Variables tmpVariables = (Parameter_Variables)parametersWizard[7];
+                    Parameter_Variables tmpVariables = (Parameter_Variables)parametersWizard[(int)WizardExportParameter.Variables];
                     tmpVariables.VariablesMerged.Clear();
                     VariableEntry tmpDBEntry;
                     VariableEntry tmpMergeEntry;
@@ -221,7 +221,7 @@ namespace WorkspaceAddin
                     if (tmpVariables.VariablesDB.Count > 0)
                     {
 
-                        Parameter_Projects tmpProjects = (Parameter_Projects)parametersWizard[5];
+                        Parameter_Projects tmpProjects = (Parameter_Projects)parametersWizard[(int)WizardExportParameter.Projects];
 
                         foreach (KeyValuePair<string, VariableEntry> kvp in tmpVariables.VariablesDB)
                         {
@@ -252,7 +252,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_Archives tmpArchives = (Parameter_Archives)parametersWizard[6];
+                    Parameter_Archives tmpArchives = (Parameter_Archives)parametersWizard[(int)WizardExportParameter.Archives];
                     tmpArchives.ArchivesMerged.Clear();
                     ArchiveEntry tmpDBEntry;
                     ArchiveEntry tmpMergeEntry;
@@ -379,7 +379,7 @@ namespace WorkspaceAddin
 
                     if (tmpArchives.ArchivesDB.Count > 0)
                     {
-                        Parameter_Projects tmpProjects = (Parameter_Projects)parametersWizard[5];
+                        Parameter_Projects tmpProjects = (Parameter_Projects)parametersWizard[(int)WizardExportParameter.Projects];
 
                         foreach (KeyValuePair<string, ArchiveEntry> kvp in tmpArchives.ArchivesDB)
                         {
@@ -698,7 +698,7 @@ namespace WorkspaceAddin
             {
                 try
                 {
-                    Parameter_Equipments tmpEquipments = (Parameter_Equipments)parametersWizard[1];
+                    Parameter_Equipments tmpEquipments = (Parameter_Equipments)parametersWizard[(int)WizardExportParameter.Equipments];
 
                     List<string> tmpRemoveList = new List<string>();
 

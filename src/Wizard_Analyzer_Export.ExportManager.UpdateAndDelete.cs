@@ -34,7 +34,7 @@ namespace WorkspaceAddin
                     LsbFinish.Items.Add("   Update users...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
 
-                    Parameter_Users prmUser = (Parameter_Users)parametersWizard[4];
+                    Parameter_Users prmUser = (Parameter_Users)parametersWizard[(int)WizardExportParameter.Users];
                     List<string> removeFromList = new List<string>();
 
                     foreach (var useritem in prmUser.UsersMerged)
@@ -92,7 +92,7 @@ namespace WorkspaceAddin
                     LsbFinish.Items.Add("   Update projects...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
 
-                    Parameter_Projects prmProject = (Parameter_Projects)parametersWizard[5];
+                    Parameter_Projects prmProject = (Parameter_Projects)parametersWizard[(int)WizardExportParameter.Projects];
                     List<string> removeFromList = new List<string>();
 
                     foreach (var projectitem in prmProject.ProjectsMerged)
@@ -185,7 +185,7 @@ namespace WorkspaceAddin
                     LsbFinish.Items.Add("   Update variables...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
 
-                    Parameter_Variables prmVariable = (Parameter_Variables)parametersWizard[7];
+                    Parameter_Variables prmVariable = (Parameter_Variables)parametersWizard[(int)WizardExportParameter.Variables];
                     List<string> removeFromList = new List<string>();
 
                     List<string> msg = new List<string>();
@@ -260,8 +260,8 @@ namespace WorkspaceAddin
                     LsbFinish.Items.Add("   Update historian into the Database...wait");
                     LsbFinish.Items.Add("==============================================================================================================");                     
                     
-                    Parameter_Archives prmArchives = (Parameter_Archives)parametersWizard[6];
-                    Parameter_Projects prmProjects = (Parameter_Projects)parametersWizard[5];
+                    Parameter_Archives prmArchives = (Parameter_Archives)parametersWizard[(int)WizardExportParameter.Archives];
+                    Parameter_Projects prmProjects = (Parameter_Projects)parametersWizard[(int)WizardExportParameter.Projects];
                     List<string> removeFromList = new List<string>();
 
                     foreach (var archiveitem in prmArchives.ArchivesMerged)
@@ -379,7 +379,7 @@ namespace WorkspaceAddin
                     LsbFinish.Items.Add("   Delete equipments...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
 
-                    Parameter_Equipments prmEquipment = (Parameter_Equipments)parametersWizard[1];
+                    Parameter_Equipments prmEquipment = (Parameter_Equipments)parametersWizard[(int)WizardExportParameter.Equipments];
                     List<string> removeFromList = new List<string>();
 
                     int maxLevel = 0;
@@ -449,7 +449,7 @@ namespace WorkspaceAddin
                     LsbFinish.Items.Add("   Delete event classes...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
 
-                    Parameter_EventClasses prmEventClass = (Parameter_EventClasses)parametersWizard[2];
+                    Parameter_EventClasses prmEventClass = (Parameter_EventClasses)parametersWizard[(int)WizardExportParameter.EventClasses];
                     List<string> removeFromList = new List<string>();
 
                     foreach (var eventitem in prmEventClass.EventClassesMerged)
@@ -509,7 +509,7 @@ namespace WorkspaceAddin
                     LsbFinish.Items.Add("   Delete event groups...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
 
-                    Parameter_EventGroups prmEventGroup = (Parameter_EventGroups)parametersWizard[3];
+                    Parameter_EventGroups prmEventGroup = (Parameter_EventGroups)parametersWizard[(int)WizardExportParameter.EventGroups];
                     List<string> removeFromList = new List<string>();
 
                     foreach (var eventitem in prmEventGroup.EventGroupsMerged)
@@ -569,7 +569,7 @@ namespace WorkspaceAddin
                     LsbFinish.Items.Add("   Delete event Users...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
 
-                    Parameter_Users prmUser = (Parameter_Users)parametersWizard[4];
+                    Parameter_Users prmUser = (Parameter_Users)parametersWizard[(int)WizardExportParameter.Users];
                     List<string> removeFromList = new List<string>();
 
                     foreach (var useritem in prmUser.UsersMerged)
@@ -629,8 +629,8 @@ namespace WorkspaceAddin
                     LsbFinish.Items.Add("   Delete variables...wait");
                     LsbFinish.Items.Add("==============================================================================================================");
 
-                    Parameter_Variables prmVariable = (Parameter_Variables)parametersWizard[7];
-                    Parameter_Projects prmProjects = (Parameter_Projects)parametersWizard[5];
+                    Parameter_Variables prmVariable = (Parameter_Variables)parametersWizard[(int)WizardExportParameter.Variables];
+                    Parameter_Projects prmProjects = (Parameter_Projects)parametersWizard[(int)WizardExportParameter.Projects];
                     List<string> removeFromList = new List<string>();
 
                     foreach (var variableitem in prmVariable.VariablesMerged)
@@ -696,8 +696,8 @@ namespace WorkspaceAddin
                     LsbFinish.Items.Add("   Delete historian into the Database...wait");
                     LsbFinish.Items.Add("==============================================================================================================");                              
 
-                    Parameter_Archives prmArchives = (Parameter_Archives)parametersWizard[6];
-                    Parameter_Projects prmProjects = (Parameter_Projects)parametersWizard[5];
+                    Parameter_Archives prmArchives = (Parameter_Archives)parametersWizard[(int)WizardExportParameter.Archives];
+                    Parameter_Projects prmProjects = (Parameter_Projects)parametersWizard[(int)WizardExportParameter.Projects];
 
                     int maxDepth = 0;
                     foreach (var archiveitem in prmArchives.ArchivesMerged)
