@@ -422,16 +422,16 @@ namespace WorkspaceAddin
 
                 exportManager.SetConnectionString(txtUserName.Text, txtPassword.Text, txtDBName.Text, txtDBHost.Text, txtDBInstance.Text, (cboAuthentication.SelectedIndex == 0 ? true : false));
 
-                int ftr = exportManager.CheckConnection();
-                if (ftr == -3)
+                int checkResult = exportManager.CheckConnection();
+                if (checkResult == -3)
                 {
                     MessageBox.Show("ERROR: You try to access an incorrect version of the zenon Analyzer metadata database. This wizard can only be used for zenon Analyzer 2.10", "ERROR connection", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
-                if (ftr == -1 || ftr == -2)
+                if (checkResult == -1 || checkResult == -2)
                 {
                     MessageBox.Show("ERROR: The connection has failed. Please check your connection settings and the user rights on the Database!", "ERROR connection", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
-                if (ftr == 1)
+                if (checkResult == 1)
                 {
                     // Load was successful --> Load data
                     lblLoadInformation.Visible = true;
@@ -439,8 +439,8 @@ namespace WorkspaceAddin
 
                     pgbLoadData.Invoke(new InvokeDelegatepgbLoadData(updateProgressBarFinish), 10);
 
-                    ftr = exportManager.CheckGlobalProject();
-                    switch (ftr)
+                    checkResult = exportManager.CheckGlobalProject();
+                    switch (checkResult)
                     {
                         case 0:
                         case 1:
